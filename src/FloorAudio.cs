@@ -1,0 +1,14 @@
+using UnityEngine;
+using DALVERO.Core;
+using DALVERO.SharedCore.Attributes;
+using DALVERO.SharedCore;
+
+/// <summary>
+/// Pairs a floor with an audio name and a localized subtitle entry.
+/// </summary>
+[System.Serializable]
+public class FloorAudio {
+    public Floor floor;
+    public string audio;
+    [RequireType(typeof(LocalizedStringEntry))] public ManagedEntryRef subTitleText = new ManagedEntryRef();
+}
