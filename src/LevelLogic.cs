@@ -459,9 +459,8 @@ public class LevelLogic : MonoBehaviour
 
     public void SetNight(int n)
     {
-        // Only logs, and it checks the old night rather than n, so the new value is stored either
-        // way.
-        if(night > totalNights)
+        // Only logs, so the new value is stored either way.
+        if(n > totalNights)
         {
             Debug.LogError("can't be set to this night");
         }

@@ -989,9 +989,10 @@ public class Progression : MonoBehaviour
 
     void CapturingEnter()
     {
-        // camera capture takes over from here
+        // the book's capture sequence takes over from here and flags victoryAnimationComplete
         ResetAllMonsters();
         StopRecording(true);
+        book.Drop();
     }
 
 

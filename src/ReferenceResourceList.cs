@@ -11,4 +11,12 @@ public class ReferenceResourceList : MonoBehaviour {
     [InspectorButton("PopulateWithAllResources", "Populate with All Resources", true, DirtyObject = true)]
     [InspectorButton("ClearAll", "Clear All Resources", true, DirtyObject = true)]
     public UnityEngine.Object[] resources;
+
+    void PopulateWithAllResources() {
+        resources = Resources.LoadAll("");
+    }
+
+    void ClearAll() {
+        resources = new UnityEngine.Object[0];
+    }
 }

@@ -34,9 +34,9 @@ namespace DALVERO.Core.UI
             }
         }
         /// <summary>
-        /// DAT1 lives in slot 0 of the packed array.
+        /// DAT1 is stored in vr as is, the way SetData passes it.
         /// </summary>
-        protected DAT1 _data1 { get { return _data.GetIndexAs<DAT1>(0); } set { _data.SetIndexAs<DAT1>(value, 0); } }
+        protected DAT1 _data1 { get { return vr is DAT1 ? (DAT1)vr : default(DAT1); } set { vr = value; } }
 
         public DAT1 Data1 { get { return _data1; } set { _data1 = value; } }
 
