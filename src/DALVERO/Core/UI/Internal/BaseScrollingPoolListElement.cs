@@ -1,0 +1,67 @@
+namespace DALVERO.Core.UI.Internal
+{
+    using UnityEngine;
+
+    /// <summary>
+    /// A list element that keeps its data while it has no object, and shows it on a pooled
+    /// instance of prefab taken at Respawn (under parent) and given back at Despawn.
+    /// </summary>
+    public class BaseScrollingPoolListElement
+    {
+        public GameObject prefab;
+        public Transform parent;
+
+        protected IScrollingListObject _listObject;
+        protected object vr;
+
+        private PoolRef _poolRef;
+
+        /// <summary>The object currently showing this element, or null</summary>
+        public GameObject GameObject
+        {
+            get {
+                Component component = _listObject as Component;
+                return component != null ? component.gameObject : null;
+            }
+        }
+
+        /// <summary>
+        /// Keeps the data (an array is copied, so a caller may reuse its own) and shows it on the
+        /// current object, if any.
+        /// </summary>
+        public virtual void SetData(object data_)
+        {
+            object[] array = data_ as object[];
+            vr = array != null ? array.Clone() : data_;
+            if (_listObject != null) {
+                _listObject.SetData(vr);
+            }
+        }
+
+        /// <summary>
+        /// Gives back the current object and takes a new instance of prefab, which gets the kept
+        /// data. Without a prefab the element is left without an object.
+        /// </summary>
+        public virtual void Respawn()
+        {
+            Despawn();
+            if (prefab == null) {
+                return;
+            }
+            Vector3 position = parent != null ? parent.position : Vector3.zero;
+            _poolRef = PoolObject.Spawn(prefab, position, Quaternion.identity, parent);
+            _listObject = _poolRef.GetPoolObject<IScrollingListObject>();
+            if (_listObject != null) {
+                _listObject.SetData(vr);
+            }
+        }
+
+        /// <summary>Gives the object back to its pool; the data is kept</summary>
+        public virtual void Despawn()
+        {
+            _poolRef.Despawn();
+            _poolRef = new PoolRef();
+            _listObject = null;
+        }
+    }
+}
