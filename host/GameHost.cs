@@ -103,24 +103,19 @@ public static class GameHost
             switch (w[0] + "/" + (w.Length - 1))
             {
                 case "click/1":
-                    Button button = null;
                     GameObject target = Find(arg);
-                    if (target != null)
-                        button = target.GetComponent<Button>();
-                    if (button == null || !button.isActiveAndEnabled || !button.interactable)
-                        EngineHost.Print("no active interactable button named " + arg);
-                    else
+                    Button button = target == null ? null : target.GetComponent<Button>();
+                    if (button != null && button.isActiveAndEnabled && button.interactable)
                         Click(button);
+                    else if (target != null)
+                        EngineHost.Print("no active interactable button named " + arg);
                     EngineHost.Frame();
                     break;
                 case "tap/1":
                 case "hold/2":
                     target = Find(arg);
                     if (target == null)
-                    {
-                        EngineHost.Print("no active object named " + arg);
                         break;
-                    }
                     Vector3 p = Camera.main.WorldToScreenPoint(target.transform.position);
                     Touch(new Vector2(p.x, p.y), w.Length > 2 ? Float(w[2]) : 0f);
                     break;
@@ -130,12 +125,9 @@ public static class GameHost
                 case "look/1":
                     target = Find(arg);
                     if (target == null)
-                        EngineHost.Print("no active object named " + arg);
-                    else
-                    {
-                        EngineHost.SetGyro(Quaternion.LookRotation(target.transform.position - Camera.main.transform.position));
-                        EngineHost.Frame();
-                    }
+                        break;
+                    EngineHost.SetGyro(Quaternion.LookRotation(target.transform.position - Camera.main.transform.position));
+                    EngineHost.Frame();
                     break;
                 case "drag/2":
                     Vector2 start = new Vector2(Screen.width / 2, Screen.height / 2);
@@ -216,6 +208,7 @@ public static class GameHost
             if (t.name == name || path.EndsWith("/" + name))
                 return t.gameObject;
         }
+        EngineHost.Print("no active object named " + name);
         return null;
     }
 
