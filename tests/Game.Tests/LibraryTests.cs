@@ -203,4 +203,26 @@ public class LibraryTests
         localized.UpdateText();
         Assert.Equal("Kept", mesh.text);
     }
+
+    [Fact]
+    public void ArtRoom_RegistersWithItsArtHouseByNameAndADuplicateKeepsTheFirst()
+    {
+        UnityEngine.EngineHost.Reset();
+        ArtHouse house = new GameObject("ArtHouse").AddComponent<ArtHouse>();
+        GameObject first = new GameObject("Kitchen");
+        first.SetActive(false);
+        first.transform.SetParent(house.transform);
+        ArtRoom kitchen = first.AddComponent<ArtRoom>();
+        GameObject second = new GameObject("Kitchen");
+        second.SetActive(false);
+        second.transform.SetParent(house.transform);
+        second.AddComponent<ArtRoom>();
+
+        Assert.Null(house.GetRoom("Kitchen"));
+        first.SetActive(true);
+        second.SetActive(true);
+
+        Assert.Same(kitchen, house.GetRoom("Kitchen"));
+        Assert.Contains(UnityEngine.EngineHost.TakeLog(), l => l.Contains("dupe name Kitchen"));
+    }
 }
