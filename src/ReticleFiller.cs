@@ -281,9 +281,7 @@ public class ReticleFiller : MonoBehaviour
 
 					// we want it empty on next attempt, also color back to white
 					stamp = -1;
-					// Assigns the field without SetColor, so the renderer and image keep their
-					// last colour on this instant path.
-					color = Color.white;
+					SetColor(Color.white);
 				}
 				else
 				{
