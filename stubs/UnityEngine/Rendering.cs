@@ -246,10 +246,11 @@ namespace UnityEngine
 
     public sealed class Graphics
     {
-        /// <summary>Copies the pixels of a Texture2D or RenderTexture source (nearest pixel when sizes differ); other sources draw nothing.</summary>
+        /// <summary>Copies the pixels of a Texture2D, RenderTexture or camera source (nearest pixel when sizes differ); other sources draw nothing.</summary>
         public static void Blit(Texture source, RenderTexture dest)
         {
-            Color[] from = source is Texture2D ? ((Texture2D)source).pixels : source is RenderTexture ? ((RenderTexture)source).pixels : null;
+            Color[] from = source is Texture2D ? ((Texture2D)source).pixels : source is RenderTexture ? ((RenderTexture)source).pixels
+                : source is WebCamTexture ? ((WebCamTexture)source).GetPixels() : null;
             if (from == null || dest == null || source.width <= 0 || source.height <= 0)
             {
                 return;
