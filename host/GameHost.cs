@@ -56,6 +56,7 @@ public static class GameHost
         EngineHost.RegisterScene("MainWithChapters", MenuScene.Build);
         EngineHost.RegisterScene("BurkesHouse", HouseScene.Build);
         MenuScene.Register();
+        HouseScene.Register();
         EngineHost.LoadScene("MainWithChapters");
         EngineHost.Frame();
     }
@@ -98,9 +99,22 @@ public static class GameHost
         if (w.Length == 0)
             return true;
         string arg = w.Length > 1 ? w[1] : "";
+        int count = w.Length - 1;
+        float number;
+        // Object names may hold spaces: click, tap and look take the rest of the line, hold all of it but the seconds.
+        if (count > 1 && (w[0] == "click" || w[0] == "look" || (w[0] == "tap" && !float.TryParse(w[1], NumberStyles.Float, CultureInfo.InvariantCulture, out number))))
+        {
+            arg = string.Join(" ", w, 1, count);
+            count = 1;
+        }
+        else if (w[0] == "hold" && count > 2)
+        {
+            arg = string.Join(" ", w, 1, count - 1);
+            count = 2;
+        }
         try
         {
-            switch (w[0] + "/" + (w.Length - 1))
+            switch (w[0] + "/" + count)
             {
                 case "click/1":
                     GameObject target = Find(arg);
@@ -117,7 +131,7 @@ public static class GameHost
                     if (target == null)
                         break;
                     Vector3 p = Camera.main.WorldToScreenPoint(target.transform.position);
-                    Touch(new Vector2(p.x, p.y), w.Length > 2 ? Float(w[2]) : 0f);
+                    Touch(new Vector2(p.x, p.y), w[0] == "hold" ? Float(w[w.Length - 1]) : 0f);
                     break;
                 case "tap/2":
                     Touch(new Vector2(Float(w[1]), Float(w[2])), 0f);
