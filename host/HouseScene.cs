@@ -66,6 +66,7 @@ public static partial class HouseScene
             MasterAudio.groupLengths[room + " lit loop"] = 3600f;
             MasterAudio.groupLengths[room + " dark loop"] = 3600f;
         }
+        RegisterPages(); // the book's capture prefabs (HouseScene.Pages.cs)
     }
 
     public static void Build()
@@ -161,7 +162,7 @@ public static partial class HouseScene
         ground.portals = new List<FloorPortal> { new FloorPortal { to = upper, from = hallCorner, teleportTo = landingCorner } };
         upper.portals = new List<FloorPortal> { new FloorPortal { to = ground, from = landingCorner, teleportTo = hallCorner } };
 
-        // the typewriter of the tutorial, at the desk
+        // the typewriter of the tutorial, at the desk (wired in HouseScene.Tutorial.cs)
         GameObject tw = Loo(desk, "Typewriter", L.TYPEWRITER, new Vector3(0, 4.2f, 14.4f), null).gameObject;
         typewriter = tw.AddComponent<Typewriter>();
 
@@ -231,57 +232,6 @@ public static partial class HouseScene
         Set(hints, "floorAudio", new[] {
             new FloorAudio { floor = ground, audio = "Hint downstairs", subTitleText = Str("Try downstairs.") },
             new FloorAudio { floor = upper, audio = "Hint upstairs", subTitleText = Str("Try upstairs.") } });
-        Set(hints, "subTitle", uiChair.subtitleText);
-
-        // ---- the tutorial's objects (the Typewriter runs night 0) ----
-        typewriter.keyTappingSound = "Typewriter keys";
-        typewriter.callForAttentionSound = "Typewriter ding";
-        typewriter.introductionVOList = new[] { "VO tutorial back story" };
-        typewriter.getInkVO = "VO get ink";
-        typewriter.inkRestoredVOList = new[] { "VO ink restored" };
-        typewriter.hidingEncouragement = "VO hide";
-        typewriter.slappyIntroWithBooksVOList = new[] { "VO slappy books" };
-        typewriter.findTheBookVOList = new[] { "VO find the book" };
-        typewriter.getPageVOList = new[] { "VO get page" };
-        typewriter.getKeyVOList = new[] { "VO get key" };
-        typewriter.openDoorVOList = new[] { "VO open door" };
-        typewriter.roomExitVOList = new[] { "VO room exit" };
-        typewriter.onlyLoosActiveForTutorialStart = Loos("Footprints to desk", "Typewriter", "Back from the desk");
-        typewriter.onlyLoosActiveForAfterInk = Loos("Back from the desk", "Hide in the closet", "Out of the closet");
-        typewriter.slappySpawnNode = landingCorner;
-        typewriter.slappyDangerNode = doorway;
-        typewriter.slappyBookNode = MNodeNamed("Study desk corner");
-        typewriter.bookDrawerLoo = loos["Book drawer"];
-        typewriter.inkDrawerLookyLoo = loos["Ink drawer"];
-        typewriter.inkLoo = loos["Ink bottle"];
-        typewriter.pageLookyLoo = loos["Study page"];
-        typewriter.booksLookyLoo = loos["Book drawer"];
-        typewriter.keyLookyLoo = loos["Study key"];
-        typewriter.fireplaceLookyLoo = loos["Footprints to fireplace"];
-        typewriter.roomNeedingLight = study;
-        typewriter.tooBookLoos = Loos("Footprints to desk", "Back from the fireplace", "Out of the closet").ToArray();
-        typewriter.tooPageLoos = Loos("Back from the desk", "Footprints to fireplace", "Study page", "Out of the closet").ToArray();
-        typewriter.tooLightLoos = Loos("Back from the fireplace", "Study light switch").ToArray();
-        typewriter.tooKeyLoos = Loos("Footprints to fireplace", "Study key").ToArray();
-        typewriter.tooDoorLoos = Loos("Back from the fireplace", "Study door", "Leave the study").ToArray();
-        typewriter.doorThatIsBanged = studyDoor;
-        typewriter.resetFromDeathTransform = Obj("Reset point", studyMiddle.transform, studyMiddle.transform.position).transform;
-        typewriter.footStepsSubtitleLoc = Str("Tap the footprints to walk.");
-        typewriter.findTypewriterSubtitleLoc = Str("Something is ringing on the desk.");
-        typewriter.backStorySubtitleLoc = Str("The typewriter types by itself: Slappy is coming for the book.");
-        typewriter.getInkSubtitleLoc = Str("The typewriter is out of ink. Look in the drawer.");
-        typewriter.fixTypewriterSubtitleLoc = Str("Give the typewriter its ink.");
-        typewriter.goHideSubtitleLoc = Str("Someone is coming! Hide in the closet.");
-        typewriter.peekyStickSubtitleLoc = Str("Hold your finger down to hide.");
-        typewriter.vrHideSubtitleLoc = Str("Hold the button to hide.");
-        typewriter.peekyHoldSubtitleLoc = Str("Keep holding...");
-        typewriter.vrHideHoldSubtitleLoc = Str("Keep holding the button...");
-        typewriter.releaseSubtitleLoc = Str("He is gone. Let go.");
-        typewriter.findBookSubtitleLoc = Str("Find the book in the desk.");
-        typewriter.findPageSubtitleLoc = Str("A page flew into the fireplace.");
-        typewriter.turnOnLightSubtitleLoc = Str("It is too dark. Turn on the light.");
-        typewriter.findKeySubtitleLoc = Str("Find the key to the study.");
-        typewriter.unlockDoorSubtitleLoc = Str("Unlock the door.");
 
         // ---- Progression with one night per chapter and their events ----
         progression = Obj("Progression", null, Vector3.zero).AddComponent<Progression>();
@@ -459,6 +409,7 @@ public static partial class HouseScene
         loo.type = type;
         loo.target = target;
         go.AddComponent<OutlineBlinger>();
+        go.AddComponent<Renderer>(); // the outline the blinger pulses
         at.lookyLoos.Add(loo);
         loos[name] = loo;
         return loo;

@@ -18,6 +18,8 @@ public class UIChair : MonoBehaviour {
     public ChairDialog pauseMenu;
     public ChairDialog winScreen;
     public GameObject continueScreen;
+    // Shown beside the pause menu: tonight's floors and the pages (and blue gnome) still to find.
+    public ChairDialog pageMap;
 
     private static UIChair _instance;
     private static UIChair instance {
@@ -157,6 +159,11 @@ public class UIChair : MonoBehaviour {
 
         BackToMain backToMain = chair.pauseMenu.GetComponentInChildren<BackToMain>();
         chair.pauseMenu.SetButtonAction(backToMain != null ? new UnityAction(backToMain.ButtonClicked) : null, 2);
+
+        if (chair.pageMap != null) {
+            SetActive(chair.pageMap, true);
+            chair.pageMap.UpdateMapMarkers();
+        }
     }
 
     /// <summary>
@@ -237,6 +244,7 @@ public class UIChair : MonoBehaviour {
         }
         SetActive(chair.dialog1B, false);
         SetActive(chair.pauseMenu, false);
+        SetActive(chair.pageMap, false);
         HideWinScreen(0);
         HideContinueScreen();
     }

@@ -1,0 +1,198 @@
+using System;
+using System.IO;
+using System.Reflection;
+using DALVERO.Core;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Pages, the book, winning a chapter and moving on, played through the host's house scene.</summary>
+public class PagesTests
+{
+    private static string seen = "";
+
+    private static string Do(params string[] commands)
+    {
+        foreach (string command in commands)
+            GameHost.Execute(command);
+        string print = GameHost.ScreenPrint();
+        Assert.Empty(EngineHost.exceptions);
+        seen += print;
+        return print;
+    }
+
+    // A device that has reached chapter `furthest`, aiming by looking (GyroFullScreen), in chapter n.
+    private static string Chapter(int n, int furthest = 5)
+    {
+        string[] args = { "--data", Path.Combine(Path.GetTempPath(), "pagestests", Guid.NewGuid().ToString("N")) };
+        GameHost.Start(args);
+        PlayerPrefs.SetInt("FurthestLevel", furthest);
+        PlayerPrefs.SetInt("ControlMode", 2);
+        PlayerPrefs.Save();
+        GameHost.Start(args);
+        seen = "";
+        return Do("click Night" + n, "wait 1.5");
+    }
+
+    private static string Pick(string loo, float wait = 0f)
+    {
+        return Do("look " + loo, "tap " + loo, "wait " + wait);
+    }
+
+    private static Progression.State State()
+    {
+        return (Progression.State)typeof(Progression).GetField("state", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Progression.instance);
+    }
+
+    private static Collectible Page(string name)
+    {
+        return HouseScene.collectibles[name];
+    }
+
+    [Fact]
+    public void CollectingPages()
+    {
+        Chapter(1);
+        Animator anim = HouseScene.book.GetComponentInChildren<Animator>();
+        string p = Do("click Dialog Button", "wait 2"); // a night event lifts the book, another drops it
+        Assert.DoesNotContain("MagicBook/Pages", p);
+        Assert.Equal("OpenForward", anim.triggers[anim.triggers.Count - 1]);
+        Assert.Contains("Pages: 1/ 3", Do("wait 3.5")); // the placeholder page counts
+
+        Pick("Footprints to Kitchen", 3.5f);
+        p = Pick("Kitchen page");
+        Assert.Contains("play Book open", p);
+        Assert.Contains("Analytics: Kitchen page_CollectTime {TimeElapsed=", p);
+        Assert.Contains("play Book collect", p);
+        Assert.Equal(2, CollectionManager.instance.GetNumCollected("page"));
+        Assert.DoesNotContain("Pages:", Do("wait 3.2"));
+        p = Do("wait 0.5"); // closed three seconds after the page went in
+        Assert.Contains("play Book close", p);
+        Assert.Contains("Player/MagicBook/Pages: 2/ 3", p);
+
+        // two pages handed over in one frame: the one still waiting is collected at once
+        Chapter(2);
+        Page("Hall page").GiveToBook();
+        Page("Landing page").GiveToBook();
+        Assert.True(Page("Hall page").collected && Page("Landing page").isWaitingForBook);
+        Do("wait 0.1");
+        Assert.True(Page("Landing page").collected);
+    }
+
+    [Fact]
+    public void CompleteBook()
+    {
+        Chapter(5);
+        string p = Do("click Dialog Button", "wait 0.1");
+        Assert.Contains("Subtitle/Text: The book is complete. Keep it from Slappy until dawn.", p);
+        Assert.Contains("play VO book complete at Head", p);
+        Assert.Contains("MagicBook/Glow: the book glows", p);
+        Assert.Contains("The book is complete", Do("wait 4.7"));
+        p = Do("wait 0.4", "wait 5");
+        Assert.DoesNotContain("The book is complete", p);
+        Assert.DoesNotContain("VO book complete", p); // once per run
+    }
+
+    [Fact]
+    public void LooseCollectibles()
+    {
+        Chapter(2);
+        GameObject template = new GameObject("Loose page");
+        template.SetActive(false);
+        template.layer = LayerMask.NameToLayer("LookyLoo");
+        template.AddComponent<BoxCollider>().size = Vector3.one * 0.5f;
+        template.AddComponent<LookyLoo>().type = LookyLoo.LookyLooType.COLLECTIBLE;
+        template.AddComponent<Collectible>();
+        Vector3 at = HouseScene.nodes["Sofa"].transform.position + new Vector3(1.2f, 0.8f, 0.5f);
+
+        // dropped, picked up: it goes back to its pool
+        Collectible loose = PoolObject.Spawn(template, at, Quaternion.identity, null).GetPoolObject<PoolObject>().GetComponent<Collectible>();
+        Progression.instance.AddLooseCollectible(loose);
+        PlayerNodeController.instance.AddToActiveNodes(loose.GetComponent<LookyLoo>());
+        Pick("Loose page", 1f);
+        Assert.Equal(1, CollectionManager.instance.GetNumCollected("page"));
+        Assert.False(loose.gameObject.activeSelf);
+        Assert.Same(loose.gameObject, PoolObject.Spawn(template, at, Quaternion.identity, null).gameObject);
+
+        // left lying when the chapter restarts: the pooled one is despawned, the other hidden
+        GameObject plain = UnityEngine.Object.Instantiate(template);
+        plain.SetActive(true);
+        Progression.instance.AddLooseCollectible(loose);
+        Progression.instance.AddLooseCollectible(plain.GetComponent<Collectible>());
+        Do("click Options Button", "click Retry", "wait 0.2");
+        Assert.Equal(Progression.State.PLAY, State());
+        Assert.False(loose.gameObject.activeSelf || plain.activeSelf);
+        Assert.Same(loose.gameObject, PoolObject.Spawn(template, at, Quaternion.identity, null).gameObject);
+        Assert.True(Page("Hall page").gameObject.activeSelf);
+    }
+
+    // Chapter 2: the Hall's, the Landing's and the Bedroom's pages.
+    private static void CollectChapter2()
+    {
+        Pick("Footprints to Hall", 3.5f);
+        Pick("Hall page");
+        Pick("Stairs up", 2f);
+        Assert.DoesNotContain("play Book open", Pick("Landing page")); // the book still holds the Hall's
+        Pick("Footprints to Bedroom", 3.5f);
+        Pick("Bedroom page");
+    }
+
+    [Fact]
+    public void WinningAChapter()
+    {
+        Chapter(2, 2);
+        CollectChapter2();
+        string p = Do();
+        Assert.Equal(Progression.State.CAPTURING, State());
+        Assert.Contains("MagicBook/Book/Capture effect", p);
+        p = Do("wait 5");
+        Assert.Contains("MagicBook/Book/Captured Slappy: Slappy's head sinks into the book", p);
+        Do("wait 3");
+        Assert.True(CameraController.instance.BloomAmount > 0);
+        Assert.DoesNotContain("Captured Slappy", Do("wait 2.5"));
+        Do("wait 1.2");
+        Assert.Equal(Progression.State.CAPTURING, State());
+        p = Do("wait 0.3");
+        Assert.Equal(Progression.State.VICTORY, State());
+        Assert.Contains("Win Screen/Title: Chapter 2: Upstairs: complete", p);
+        Assert.Contains("Win Screen/Body: You made it through the night.", p);
+        Assert.DoesNotContain("Subtitle", p);
+        Assert.Contains("Subtitle/Text: Slappy is trapped in the book... for now.", Do("wait 1.2")); // a victory event
+        Assert.Contains("Body: But Slappy is still out there...", Do("click Next"));
+        Do("click Next", "wait 2.8");
+        Assert.Equal(Progression.State.VICTORY, State());
+        Do("wait 0.3");
+        Assert.Equal(3, Progression.instance.GetNightIndex());
+        Assert.Contains("Analytics: ChapterTwoComplete {current=2, furthest=2}", seen);
+        Assert.Contains("Analytics: ChapterTwoDeathsTotal {Deaths=0}", seen);
+        Assert.Contains(2, FuseSDK.registeredLevels);
+        Assert.Equal(3, PlayerPrefs.GetInt("CurrentLevel"));
+        Assert.Equal(3, PlayerPrefs.GetInt("FurthestLevel"));
+        Assert.DoesNotContain("VO book complete", seen); // DetermineWin comes first
+    }
+
+    [Fact]
+    public void TheLastChapters()
+    {
+        Chapter(4, 4);
+        Do("click Dialog Button");
+        Pick("Footprints to Living Room", 3.5f);
+        CollectChapter2();
+        Do("wait 12.3");
+        Assert.Equal(Progression.State.VICTORY, State());
+        Assert.DoesNotContain("Win Screen", Do("wait 1.8")); // a fade to bloom instead
+        string p = Do("wait 0.4");
+        Assert.Contains("Dialog/Title: Chapter 5: The Last Night", p);
+        Assert.Contains("Analytics: ChapterFourComplete {current=4, furthest=4}", seen);
+        Assert.Equal(5, PlayerPrefs.GetInt("CurrentLevel"));
+        Assert.Equal(5, PlayerPrefs.GetInt("FurthestLevel"));
+
+        // the last night ends at dawn: NextNight moves on, past the last chapter to the menu
+        Do("click Dialog Button", "wait 6.5");
+        Pick("Hide behind the sofa", 50f);
+        p = Do("hold Back to the sofa 37"); // hiding from Slappy
+        Assert.Equal("MainWithChapters", EngineHost.sceneName);
+        Assert.Contains("Analytics: ChapterFiveComplete {current=5, furthest=5}", p);
+        Assert.Contains("Night5", p.Substring(p.IndexOf("buttons:")));
+        Assert.Equal(0, PlayerPrefs.GetInt("CurrentLevel"));
+    }
+}
