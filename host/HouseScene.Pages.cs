@@ -6,7 +6,7 @@ using C = NightCondition.NightConditionType;
 /// <summary>
 /// The book's part of the house: the prefabs of its capture sequence (the effect, then Slappy's
 /// head sinking in), chapter 1's look at the book, a line in every chapter's victory, and the last
-/// night, which starts with the book complete and ends at dawn through NextNight.
+/// night's dawn, which moves on through NextNight.
 /// </summary>
 public static partial class HouseScene
 {
@@ -42,15 +42,8 @@ public static partial class HouseScene
             On(nights[n], "Victory line", new[] { If(C.VICTORY), If(C.TIME_IN_NIGHT, "time", 1f) },
                 Say("Slappy is trapped in the book... for now.", 5f));
 
-        // The last night starts with the book complete. Its line plays only in a chapter without
-        // pages to win: in any other, the frame the count reaches pagesToWin, DetermineWin sends
-        // the chapter to CAPTURING before PlayStateUpdate looks at the book.
+        // the last night can also end at dawn, through NextNight
         Night last = nights[nights.Length - 1];
-        last.pagesToWin = 0;
-        last.bookCompleteLoc = Str("The book is complete. Keep it from Slappy until dawn.");
-        foreach (Collectible c in collectibles.Values)
-            c.activeNights.Remove(last.night);
-        Set(last.transform.Find("No pause").GetComponent<NightEvent>().conditions[0], "time", 6f); // after the 5 s line
         NextNight dawn = Obj("Dawn", last.transform, Vector3.zero).AddComponent<NextNight>();
         On(last, "Dawn", new[] { If(C.TIME_IN_NIGHT, "time", 90f) }, Say("The sun comes up.", 2f), Send(dawn, "Trigger"));
     }

@@ -162,8 +162,8 @@ public class Night : MonoBehaviour
     }
 
     /// <summary>
-    /// Won when the pages collected match pagesToWin. A night without pages to win (the tutorial)
-    /// is not won this way.
+    /// Won when the pages collected match pagesToWin, once play has seen the book complete and its
+    /// line has ended. A night without pages to win (the tutorial) is not won this way.
     /// </summary>
     public bool DetermineWin()
     {
@@ -172,7 +172,7 @@ public class Night : MonoBehaviour
             return false;
         }
 
-        return Progression.instance.IsAllPagesCollected();
+        return Progression.instance.bookComplete && !UIChair.IsSubtitleOn() && Progression.instance.IsAllPagesCollected();
     }
 
     public void CaptureMonster(Monster m)

@@ -634,6 +634,7 @@ public class Progression : MonoBehaviour
         }
 
         hasBook = !activeNight.startWithoutBook;
+        book.gameObject.SetActive(hasBook);
 
         ActionNodeController.instance.Restart();
         ResetAllMonsters();

@@ -182,6 +182,8 @@ public class Typewriter : MonoBehaviour
         UIChair.HideSubtitle();
         PlayerNodeController.instance.looWhiteList.Clear();
         PlayerNodeController.instance.looBlackList.Clear();
+        loo.enabled = true;
+        loo.outlineBlinger.enabled = true;
         this.enabled = true;
     }
 

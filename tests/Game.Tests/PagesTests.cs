@@ -81,15 +81,25 @@ public class PagesTests
     [Fact]
     public void CompleteBook()
     {
-        Chapter(5);
-        string p = Do("click Dialog Button", "wait 0.1");
-        Assert.Contains("Subtitle/Text: The book is complete. Keep it from Slappy until dawn.", p);
-        Assert.Contains("play VO book complete at Head", p);
+        Chapter(2, 2);
+        CollectChapter2();
+        string p = Do();
+        Assert.Contains("Subtitle/Text: The book is complete!", p);
+        Assert.Contains("play VO book complete at Head", seen);
         Assert.Contains("MagicBook/Glow: the book glows", p);
-        Assert.Contains("The book is complete", Do("wait 4.7"));
-        p = Do("wait 0.4", "wait 5");
+        Assert.Contains("The book is complete!", Do("wait 4.8"));
+        Assert.Equal(Progression.State.PLAY, State());
+        p = Do("wait 0.3"); // the line has ended: the capture begins
         Assert.DoesNotContain("The book is complete", p);
-        Assert.DoesNotContain("VO book complete", p); // once per run
+        Assert.Equal(Progression.State.CAPTURING, State());
+        Assert.Single(seen.Split('\n'), l => l.Contains("VO book complete"));
+
+        // the tutorial starts without the book; its "book" item brings it out
+        Chapter(0);
+        Assert.False(HouseScene.book.gameObject.activeSelf);
+        Page("Book drawer").Collect();
+        Do("wait 0.1");
+        Assert.True(HouseScene.book.gameObject.activeSelf);
     }
 
     [Fact]
@@ -141,7 +151,7 @@ public class PagesTests
     {
         Chapter(2, 2);
         CollectChapter2();
-        string p = Do();
+        string p = Do("wait 5.1"); // the book-complete line first
         Assert.Equal(Progression.State.CAPTURING, State());
         Assert.Contains("MagicBook/Book/Capture effect", p);
         p = Do("wait 5");
@@ -167,7 +177,6 @@ public class PagesTests
         Assert.Contains(2, FuseSDK.registeredLevels);
         Assert.Equal(3, PlayerPrefs.GetInt("CurrentLevel"));
         Assert.Equal(3, PlayerPrefs.GetInt("FurthestLevel"));
-        Assert.DoesNotContain("VO book complete", seen); // DetermineWin comes first
     }
 
     [Fact]
@@ -177,7 +186,7 @@ public class PagesTests
         Do("click Dialog Button");
         Pick("Footprints to Living Room", 3.5f);
         CollectChapter2();
-        Do("wait 12.3");
+        Do("wait 17.4");
         Assert.Equal(Progression.State.VICTORY, State());
         Assert.DoesNotContain("Win Screen", Do("wait 1.8")); // a fade to bloom instead
         string p = Do("wait 0.4");

@@ -168,6 +168,12 @@ public class TutorialTests
         Assert.Equal(S.BACK_STORY, Step());
         Assert.Contains("Subtitle/Text: The typewriter is out of ink.", Do("wait 1.5"));
         Assert.Equal(S.WAIT_FOR_INK, Step());
+
+        // a retry from here starts the tutorial over with the typewriter usable again
+        Do("click Options Button", "click Retry", "wait 0.5");
+        Pick("Footprints to desk", "1.5");
+        Pick("Typewriter", "0.1");
+        Assert.Equal(S.BACK_STORY, Step());
     }
 
     [Fact]
