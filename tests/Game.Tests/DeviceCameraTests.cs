@@ -127,13 +127,13 @@ public class DeviceCameraTests
         cam.SetDebugMode(true);
         cam.WarmUp(Front, false, () => cam.TakeSnapshot());
         EngineHost.Run(0.5f);
-        cam.StartRecording("GoosebumpsScareVideo", Front, () => pipShown = cam.WebCamTexture.videoVerticallyMirrored,
+        cam.StartRecording("ScareVideo", Front, () => pipShown = cam.WebCamTexture.videoVerticallyMirrored,
             (iVidCapPro.SessionStatusCode code) => cam.StopRecording(false, false, iVidCapPro.VideoDisposition.Discard_Video), false, 30, 1920, 1080);
         EngineHost.Run(0.2f);
         Assert.True(pipShown);
         Texture2D thumb = cam.TakeSnapshot();
         cam.StopRecording(false, false, iVidCapPro.VideoDisposition.Save_Video_To_Documents, () => { });
-        Assert.True(cam.CopyFileToDeviceAlbum("GoosebumpsScareVideo.mov"));
+        Assert.True(cam.CopyFileToDeviceAlbum("ScareVideo.mov"));
 
         // ShareScareStateEnter: a 180 degree, vertically mirrored frame is flipped horizontally only.
         GameObject dialogObject = new GameObject("ShareScreen");
