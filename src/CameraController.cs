@@ -30,12 +30,12 @@ public class CameraController : MonoBehaviour {
     public Transform activeCamera;
 
     // Degrees the head turns for a drag across the whole screen width.
-    public float degreesPerScreenWidth = 90.0f;
-    public float maxPitch = 80.0f;
+    const float degreesPerScreenWidth = 90.0f;
+    const float maxPitch = 80.0f;
 
     // How long the finger (or the headset button) is held on a hiding place before the player
     // hides, so a tap there still picks a loo.
-    public float holdToHideTime = 0.25f;
+    const float holdToHideTime = 0.25f;
 
     public bool hiding;
 
@@ -61,16 +61,13 @@ public class CameraController : MonoBehaviour {
             mode = LevelLogic.instance.mode;
         }
         if (activeCamera == null) {
-            Camera cam = GetComponentInChildren<Camera>();
-            activeCamera = cam != null ? cam.transform : transform;
+            activeCamera = transform;
         }
         player = GetComponent<Player>();
     }
 
     void Start() {
-        Vector3 euler = activeCamera.rotation.eulerAngles;
-        yaw = euler.y;
-        pitch = 0;
+        yaw = activeCamera.rotation.eulerAngles.y;
     }
 
     void Update() {
@@ -95,7 +92,7 @@ public class CameraController : MonoBehaviour {
         if (Input.GetMouseButtonDown(0)) {
             lastPointer = Input.mousePosition;
         }
-        if (!Input.GetMouseButton(0) || Screen.width <= 0) {
+        if (!Input.GetMouseButton(0)) {
             return;
         }
 
@@ -144,24 +141,20 @@ public class CameraController : MonoBehaviour {
     /// After delay seconds the bloom rises to intensity over time seconds.
     /// </summary>
     public void BloomOut(float delay, float time, float intensity) {
-        StartBloom(delay, time, intensity);
+        bloomFrom = bloom;
+        bloomTo = intensity;
+        bloomDelay = delay;
+        bloomDuration = Mathf.Max(0, time);
+        bloomTimer = 0;
     }
 
     public void BloomIn(float time) {
-        StartBloom(0, time, 0);
+        BloomOut(0, time, 0);
     }
 
     public void KillBloom() {
         bloom = 0;
         bloomDuration = -1;
-    }
-
-    void StartBloom(float delay, float time, float target) {
-        bloomFrom = bloom;
-        bloomTo = target;
-        bloomDelay = delay;
-        bloomDuration = Mathf.Max(0, time);
-        bloomTimer = 0;
     }
 
     /// <summary>

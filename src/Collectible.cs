@@ -9,7 +9,8 @@ using System.Collections.Generic;
 public class Collectible : MonoBehaviour
 {
     /// <summary>
-    /// Every collectible that woke up in the level, shown or hidden, for CollectionManager.Reset.
+    /// Every collectible that woke up, shown or hidden, for CollectionManager.Reset (which drops
+    /// the destroyed ones).
     /// </summary>
     internal static List<Collectible> all = new List<Collectible>();
 
@@ -22,7 +23,7 @@ public class Collectible : MonoBehaviour
 
     public Room room;
 
-    public float collectTime = 0.5f;
+    const float collectTime = 0.5f;
 
     [HideInInspector]
     public bool collected;
@@ -35,11 +36,7 @@ public class Collectible : MonoBehaviour
 
     void Awake()
     {
-        all.RemoveAll(c => c == null);
-        if (!all.Contains(this))
-        {
-            all.Add(this);
-        }
+        all.Add(this);
     }
 
     /// <summary>
@@ -71,7 +68,7 @@ public class Collectible : MonoBehaviour
         isWaitingForBook = false;
         CollectionManager.instance.CollectOne(collectionType, name);
 
-        if (gameObject.activeInHierarchy && collectTime > 0)
+        if (gameObject.activeInHierarchy)
         {
             isCollecting = true;
             collectTimer = 0;

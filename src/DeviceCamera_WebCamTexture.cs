@@ -52,7 +52,7 @@ public class DeviceCamera_WebCamTexture : MonoBehaviour
     {
         get
         {
-            return webCamTexture != null ? webCamTexture.width : 0;
+            return webCamTexture.width;
         }
     }
 
@@ -60,7 +60,7 @@ public class DeviceCamera_WebCamTexture : MonoBehaviour
     {
         get
         {
-            return webCamTexture != null ? webCamTexture.height : 0;
+            return webCamTexture.height;
         }
     }
 

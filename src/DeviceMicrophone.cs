@@ -7,7 +7,7 @@ using System.Collections.Generic;
 /// </summary>
 public class DeviceMicrophone : MonoBehaviour
 {
-    public const int Frequency = 44100;
+    private const int Frequency = 44100;
 
     private AudioClip microphoneClip;
     private bool isRecording;
@@ -86,7 +86,7 @@ public class DeviceMicrophone : MonoBehaviour
     // Copies the samples written since the last call out of the looping buffer.
     private void CollectSamples()
     {
-        if (!isRecording || microphoneClip == null)
+        if (!isRecording)
         {
             return;
         }

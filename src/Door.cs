@@ -13,17 +13,15 @@ public class Door : MonoBehaviour {
 
     private bool startOpen;
     private bool startLocked;
-    private Animator anim;
 
     void Awake() {
         startOpen = open;
         startLocked = playerLocked;
-        anim = GetComponentInChildren<Animator>();
     }
 
     public void Trigger() {
         if (playerLocked) {
-            if (string.IsNullOrEmpty(keyType) || CollectionManager.instance.GetNumCollected(keyType) == 0) {
+            if (CollectionManager.instance.GetNumCollected(keyType) == 0) {
                 return;
             }
             playerLocked = false;
@@ -35,9 +33,6 @@ public class Door : MonoBehaviour {
 
     public void Set(bool b) {
         open = b;
-        if (anim != null) {
-            anim.SetTrigger(b ? "Open" : "Close");
-        }
     }
 
     /// <summary>

@@ -24,10 +24,13 @@ public class Fader : MonoBehaviour {
     }
 
     void Update() {
-        if (alpha == target) {
-            return;
+        if (alpha != target) {
+            Step(speed * Time.deltaTime);
         }
-        alpha = speed > 0 ? Mathf.MoveTowards(alpha, target, speed * Time.deltaTime) : target;
+    }
+
+    void Step(float delta) {
+        alpha = Mathf.MoveTowards(alpha, target, delta);
         Apply(true);
         if (alpha == target && hideWhenDone) {
             Hide();
@@ -61,16 +64,13 @@ public class Fader : MonoBehaviour {
         Fade(0, time, hide);
     }
 
+    /// <summary>
+    /// A time of 0 or less jumps to the end at once.
+    /// </summary>
     void Fade(float to, float time, bool hide) {
         target = to;
-        speed = time > 0 ? 1 / time : 0;
+        speed = 1 / time;
         hideWhenDone = hide;
-        if (time <= 0) {
-            alpha = to;
-        }
-        Apply(true);
-        if (alpha == target && hideWhenDone) {
-            Hide();
-        }
+        Step(time > 0 ? 0 : 1);
     }
 }

@@ -21,28 +21,23 @@ public class HouseAudio : MonoBehaviour {
     private int voCount;
 
     public void Play3dSound(string soundGroup, Transform source) {
-        if (string.IsNullOrEmpty(soundGroup) || source == null) {
+        if (string.IsNullOrEmpty(soundGroup)) {
             return;
         }
         MasterAudio.PlaySound3DAtTransform(soundGroup, source);
     }
 
     public void StopSoundsOnTransform(Transform source) {
-        if (source != null) {
-            MasterAudio.StopAllSoundsOfTransform(source);
-        }
+        MasterAudio.StopAllSoundsOfTransform(source);
     }
 
     /// <summary>
     /// Starts a voice-over, cutting off the one playing.
     /// </summary>
     public void PlayVO(string soundGroup) {
-        KillVO();
-        if (string.IsNullOrEmpty(soundGroup)) {
-            return;
+        if (StartVO(soundGroup)) {
+            MasterAudio.PlaySound(soundGroup);
         }
-        currentVO = soundGroup;
-        MasterAudio.PlaySound(soundGroup);
     }
 
     /// <summary>
@@ -50,11 +45,9 @@ public class HouseAudio : MonoBehaviour {
     /// off.
     /// </summary>
     public IEnumerator PlayVOCo(string soundGroup) {
-        KillVO();
-        if (string.IsNullOrEmpty(soundGroup)) {
+        if (!StartVO(soundGroup)) {
             yield break;
         }
-        currentVO = soundGroup;
         int mine = voCount;
 
         IEnumerator wait = MasterAudio.PlaySoundAndWaitUntilFinished(soundGroup);
@@ -66,6 +59,16 @@ public class HouseAudio : MonoBehaviour {
         }
     }
 
+    // Cuts off the voice-over playing and makes soundGroup the current one; false for no sound.
+    bool StartVO(string soundGroup) {
+        KillVO();
+        if (string.IsNullOrEmpty(soundGroup)) {
+            return false;
+        }
+        currentVO = soundGroup;
+        return true;
+    }
+
     public void KillVO() {
         voCount++;
         if (currentVO != null) {
@@ -75,25 +78,10 @@ public class HouseAudio : MonoBehaviour {
     }
 
     public void PlayGroupOnSource(string sourceObject, string soundGroup) {
-        Transform source = FindSource(sourceObject);
-        if (source != null) {
-            Play3dSound(soundGroup, source);
-        }
+        Play3dSound(soundGroup, transform.Find(sourceObject));
     }
 
     public void StopGroupOnSource(string sourceObject, string soundGroup) {
-        Transform source = FindSource(sourceObject);
-        if (source == null || string.IsNullOrEmpty(soundGroup)) {
-            return;
-        }
-        MasterAudio.StopSoundGroupOfTransform(source, soundGroup);
-    }
-
-    Transform FindSource(string sourceObject) {
-        Transform source = transform.Find(sourceObject);
-        if (source == null) {
-            Debug.LogError("HouseAudio has no audio source named " + sourceObject);
-        }
-        return source;
+        MasterAudio.StopSoundGroupOfTransform(transform.Find(sourceObject), soundGroup);
     }
 }

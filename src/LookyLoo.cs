@@ -26,7 +26,7 @@ public class LookyLoo : MonoBehaviour {
     public OutlineBlinger outlineBlinger;
 
     // The room this loo belongs to, for PlayerNodeController.lookyLooOnlyRoom. Found in the parents
-    // when left empty, else the target node's room.
+    // when left empty.
     public Room room;
 
     void Awake() {
@@ -35,9 +35,6 @@ public class LookyLoo : MonoBehaviour {
         }
         if (room == null) {
             room = GetComponentInParent<Room>();
-        }
-        if (room == null && target != null) {
-            room = target.room;
         }
     }
 
@@ -48,19 +45,11 @@ public class LookyLoo : MonoBehaviour {
         switch (type) {
             case LookyLooType.FOOT_PRINTS:
             case LookyLooType.HIDING_PLACE:
-                if (target == null) {
-                    Debug.LogError(name + " has no target node");
-                    return;
-                }
                 PlayerNodeController.instance.MoveTo(target);
                 break;
 
             case LookyLooType.COLLECTIBLE:
                 Collectible c = GetComponent<Collectible>();
-                if (c == null) {
-                    Debug.LogError(name + " is a collectible loo without a Collectible");
-                    return;
-                }
                 if (c.collected || c.isWaitingForBook || c.isCollecting) {
                     return;
                 }

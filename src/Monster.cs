@@ -42,9 +42,8 @@ public class Monster : MonoBehaviour
     public JumpScareCam jumpScareCam;
     public PlayerDetector playerDetector = new PlayerDetector();
 
-    public float speed = 2.0f;
-    public float giveUpTime = 5.0f;
-    public string runTrigger = "Run";
+    const float speed = 2.0f;
+    const float giveUpTime = 5.0f;
 
     [HideInInspector]
     public State state;
@@ -124,20 +123,13 @@ public class Monster : MonoBehaviour
 
     static Room PlayerRoom()
     {
-        PlayerNodeController pnc = PlayerNodeController.instance;
-        if (pnc == null || pnc.currentNode == null)
-        {
-            return null;
-        }
-        return pnc.currentNode.room;
+        PlayerNode node = PlayerNodeController.instance.currentNode;
+        return node == null ? null : node.room;
     }
 
     void Awake()
     {
-        if (!monsters.Contains(this))
-        {
-            monsters.Add(this);
-        }
+        monsters.Add(this);
         anim = GetComponentInChildren<Animator>();
     }
 
@@ -148,8 +140,7 @@ public class Monster : MonoBehaviour
 
     bool IsInPlayerRoom()
     {
-        Room room = PlayerRoom();
-        return currentNode != null && room != null && currentNode.room == room;
+        return currentNode.room == PlayerRoom();
     }
 
     /// <summary>
@@ -189,18 +180,12 @@ public class Monster : MonoBehaviour
     {
         walkAction = evt;
         puppetState = PuppetState.Walking;
-        if (anim != null && !string.IsNullOrEmpty(evt.s))
-        {
-            anim.SetTrigger(evt.s);
-        }
+        anim.SetTrigger(evt.s);
     }
 
     public void AnimRun()
     {
-        if (anim != null)
-        {
-            anim.SetTrigger(runTrigger);
-        }
+        anim.SetTrigger("Run");
     }
 
     /// <summary>
@@ -291,11 +276,7 @@ public class Monster : MonoBehaviour
 
         if (MoveTowards(walkAction.obj.transform.position, dt))
         {
-            MonsterNode node = walkAction.obj.GetComponent<MonsterNode>();
-            if (node != null)
-            {
-                currentNode = node;
-            }
+            currentNode = walkAction.obj.GetComponent<MonsterNode>();
             walkAction.complete = true;
             walkAction = null;
         }
@@ -307,11 +288,6 @@ public class Monster : MonoBehaviour
     /// </summary>
     void UpdateHunt(float dt)
     {
-        if (currentNode == null)
-        {
-            return;
-        }
-
         if (nextNode == null)
         {
             nextNode = NextNodeTowardPlayer();

@@ -40,10 +40,6 @@ public class MonsterNodeController : MonoBehaviour
             for (int j = 0; j < neighbours.Count; j++)
             {
                 MonsterNode n = neighbours[j];
-                if (n == null || n == nodes[i] || !links.ContainsKey(n))
-                {
-                    continue;
-                }
                 if (!links[nodes[i]].Contains(n))
                 {
                     links[nodes[i]].Add(n);
@@ -136,11 +132,6 @@ public class MonsterNodeController : MonoBehaviour
             Init();
         }
 
-        List<MonsterNode> result;
-        if (!links.TryGetValue(node, out result))
-        {
-            result = new List<MonsterNode>();
-        }
-        return result;
+        return links[node];
     }
 }

@@ -49,7 +49,6 @@ public class Night : MonoBehaviour
     List<NightEvent> nightEvents;
     List<NightEvent> victoryEvents;
     List<Monster> captured = new List<Monster>();
-    bool exited;
 
     void GatherEvents()
     {
@@ -83,7 +82,6 @@ public class Night : MonoBehaviour
         timeOfNight = 0;
         lightningTimer = 0;
         captured.Clear();
-        exited = false;
 
         for (int i = 0; i < nightEvents.Count; i++)
         {
@@ -103,15 +101,9 @@ public class Night : MonoBehaviour
     /// </summary>
     public void RestartPlayer(PlayerNode pn)
     {
-        if (pn == null && startingRoom != null)
-        {
-            pn = startingRoom.safeNode;
-        }
-
         if (pn == null)
         {
-            Debug.LogError("night " + night + " has no node to put the player on");
-            return;
+            pn = startingRoom.safeNode;
         }
 
         PlayerNodeController pnc = PlayerNodeController.instance;
@@ -136,11 +128,6 @@ public class Night : MonoBehaviour
     /// </summary>
     void UpdateEvents(List<NightEvent> events)
     {
-        if (exited || events == null)
-        {
-            return;
-        }
-
         for (int i = 0; i < events.Count; i++)
         {
             NightEvent evt = events[i];
@@ -177,10 +164,7 @@ public class Night : MonoBehaviour
 
     public void CaptureMonster(Monster m)
     {
-        if (!captured.Contains(m))
-        {
-            captured.Add(m);
-        }
+        captured.Add(m);
     }
 
     public bool MonsterCaptured(Monster m)
@@ -194,19 +178,14 @@ public class Night : MonoBehaviour
     /// </summary>
     public void ExitNight()
     {
-        exited = true;
-
-        if (nightEvents != null)
+        for (int i = 0; i < nightEvents.Count; i++)
         {
-            for (int i = 0; i < nightEvents.Count; i++)
-            {
-                nightEvents[i].Stop();
-            }
+            nightEvents[i].Stop();
+        }
 
-            for (int i = 0; i < victoryEvents.Count; i++)
-            {
-                victoryEvents[i].Stop();
-            }
+        for (int i = 0; i < victoryEvents.Count; i++)
+        {
+            victoryEvents[i].Stop();
         }
 
         Monster[] monsters = Monster.MonsterArray;

@@ -55,15 +55,7 @@ public class NightAction
                 break;
 
             case NightActionType.SPAWN_MONSTER:
-                Monster m = Monster.GetMonster(monster);
-                if (m == null)
-                {
-                    Debug.LogError("spawn action has no monster of type " + monster);
-                }
-                else
-                {
-                    m.Spawn(obj.GetComponent<MonsterNode>(), hunt);
-                }
+                Monster.GetMonster(monster).Spawn(obj.GetComponent<MonsterNode>(), hunt);
                 complete = true;
                 break;
 

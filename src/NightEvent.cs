@@ -31,11 +31,6 @@ public class NightEvent : MonoBehaviour
         return !fired;
     }
 
-    public bool IsRunning()
-    {
-        return fired && actionIndex < actions.Count;
-    }
-
     public void Restart()
     {
         fired = false;

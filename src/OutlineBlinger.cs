@@ -5,25 +5,20 @@ using UnityEngine;
 /// loo's type, while the loo can be picked. KillHighlight clears the outline.
 /// </summary>
 public class OutlineBlinger : SimpleBlinger {
-    public Renderer outlineRenderer;
-    public string outlineColorName = "_OutlineColor";
-
+    private Renderer outlineRenderer;
     private LookyLoo loo;
     private MaterialPropertyBlock block;
 
     protected override void Awake() {
         base.Awake();
         loo = GetComponentInParent<LookyLoo>();
-        if (outlineRenderer == null) {
-            outlineRenderer = GetComponentInChildren<Renderer>();
-        }
+        outlineRenderer = GetComponentInChildren<Renderer>();
         block = new MaterialPropertyBlock();
     }
 
     protected override void Update() {
         base.Update();
-        PlayerNodeController pnc = PlayerNodeController.instance;
-        if (loo == null || pnc == null || !pnc.IsLooActive(loo)) {
+        if (!PlayerNodeController.instance.IsLooActive(loo)) {
             KillHighlight();
             return;
         }
@@ -38,11 +33,8 @@ public class OutlineBlinger : SimpleBlinger {
     }
 
     void SetOutline(Color color) {
-        if (outlineRenderer == null) {
-            return;
-        }
         outlineRenderer.GetPropertyBlock(block);
-        block.SetColor(outlineColorName, color);
+        block.SetColor("_OutlineColor", color);
         outlineRenderer.SetPropertyBlock(block);
     }
 }

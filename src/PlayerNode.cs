@@ -27,7 +27,7 @@ public class PlayerNode : MonoBehaviour {
             room = GetComponentInParent<Room>();
         }
         if (floor == null) {
-            floor = room != null ? room.GetComponentInParent<Floor>() : GetComponentInParent<Floor>();
+            floor = GetComponentInParent<Floor>();
         }
     }
 

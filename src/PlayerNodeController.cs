@@ -31,11 +31,11 @@ public class PlayerNodeController : MonoBehaviour {
     // When set only loos of this room can be picked.
     public Room lookyLooOnlyRoom;
 
-    public float minMoveTime = 0.25f;
-    public float gazeTime = 1.0f;
-    public float maxRayDistance = 100.0f;
+    const float minMoveTime = 0.25f;
+    const float gazeTime = 1.0f;
+    const float maxRayDistance = 100.0f;
     // A press that travels further than this (pixels) is a drag, not a tap.
-    public float dragThreshold = 20.0f;
+    const float dragThreshold = 20.0f;
 
     private Player player;
     private PlayerNode arrivedNode;
@@ -57,10 +57,6 @@ public class PlayerNodeController : MonoBehaviour {
     private LookyLoo spentLoo;
     private float gazeTimer;
 
-    void Start() {
-        player = FindObjectOfType<Player>();
-    }
-
     void Update() {
         // A node set from outside (a restart, a teleport) counts as an arrival straight away.
         if (!moving && currentNode != arrivedNode) {
@@ -71,16 +67,9 @@ public class PlayerNodeController : MonoBehaviour {
             timeSinceMoved = 0;
             moveTimer += Time.deltaTime;
             float t = Mathf.Clamp01(moveTimer / moveDuration);
-            if (player != null) {
-                player.transform.position = Vector3.Lerp(moveFrom, currentNode.transform.position, t);
-            }
+            player.transform.position = Vector3.Lerp(moveFrom, currentNode.transform.position, t);
             if (t >= 1) {
-                if (player != null) {
-                    player.Arrive();
-                }
-                else {
-                    ArriveAtCurrent();
-                }
+                player.Arrive();
             }
         }
         else {
@@ -110,7 +99,7 @@ public class PlayerNodeController : MonoBehaviour {
                 pressSpoiled = true;
             }
         }
-        if (Input.GetMouseButtonUp(0) && !pressSpoiled && !moving && Camera.main != null) {
+        if (Input.GetMouseButtonUp(0) && !pressSpoiled && !moving) {
             LookyLoo loo = LooOnRay(Camera.main.ScreenPointToRay(Input.mousePosition));
             if (IsLooActive(loo)) {
                 loo.Activate();
@@ -123,7 +112,7 @@ public class PlayerNodeController : MonoBehaviour {
     /// </summary>
     void UpdateGaze(CameraController cc) {
         LookyLoo loo = null;
-        if (!moving && cc.activeCamera != null) {
+        if (!moving) {
             loo = LooOnRay(new Ray(cc.activeCamera.position, cc.activeCamera.forward));
             if (!IsLooActive(loo)) {
                 loo = null;
@@ -201,12 +190,12 @@ public class PlayerNodeController : MonoBehaviour {
     /// travels at the player's standing speed, and ArriveAtCurrent ends the move.
     /// </summary>
     public void MoveTo(PlayerNode node) {
-        if (node == null || node == currentNode) {
+        if (node == currentNode) {
             return;
         }
         if (currentNode != null) {
             currentNode.Left();
-            if (currentNode.hidingPlace && player != null && !string.IsNullOrEmpty(player.exitSoundDefault)) {
+            if (currentNode.hidingPlace) {
                 HouseAudio.instance.Play3dSound(player.exitSoundDefault, player.transform);
             }
         }
@@ -218,11 +207,10 @@ public class PlayerNodeController : MonoBehaviour {
         numMoves++;
         timeSinceMoved = 0;
         moveTimer = 0;
-        moveFrom = player != null ? player.transform.position : node.transform.position;
-        float speed = player != null ? player.standingSpeed : 2.0f;
-        moveDuration = Mathf.Max(minMoveTime, (node.transform.position - moveFrom).magnitude / speed);
+        moveFrom = player.transform.position;
+        moveDuration = Mathf.Max(minMoveTime, (node.transform.position - moveFrom).magnitude / player.standingSpeed);
 
-        if (player != null && Monster.IsDangerMonsterActiveAndInPlayerRoom()) {
+        if (Monster.IsDangerMonsterActiveAndInPlayerRoom()) {
             player.PlayRunSound();
         }
     }
@@ -251,7 +239,7 @@ public class PlayerNodeController : MonoBehaviour {
             player.transform.position = currentNode.transform.position;
         }
         currentNode.Arrived(player);
-        if (currentNode.hidingPlace && player != null && !string.IsNullOrEmpty(player.enterSoundDefault)) {
+        if (currentNode.hidingPlace && player != null) {
             HouseAudio.instance.Play3dSound(player.enterSoundDefault, player.transform);
         }
     }

@@ -18,9 +18,6 @@ public class ShareYourScareDialog : PoolObject
     public RawImage snapshotImage;
 
     internal ShareTarget shareTarget;
-    internal Texture2D snapshotTexture;
-    internal bool isPhoto;
-    internal Monster.Type killedBy;
 
     public void SetShareTarget(ShareTarget target)
     {
@@ -29,9 +26,6 @@ public class ShareYourScareDialog : PoolObject
 
     public void SetCustomSnapshotTexture(Texture2D texture, bool isPhoto, Monster.Type killedBy)
     {
-        snapshotTexture = texture;
-        this.isPhoto = isPhoto;
-        this.killedBy = killedBy;
         snapshotImage.texture = texture;
     }
 

@@ -32,7 +32,7 @@ public class UIChair : MonoBehaviour {
     }
 
     private LocalizedStringEntry lastSubtitle;
-    private bool subtitlePending;
+    // Above 0 while a subtitle waits for its delay.
     private float subtitleDelay;
 
     private ManagedEntryRef winTitle;
@@ -42,10 +42,9 @@ public class UIChair : MonoBehaviour {
     private float winHideTimer = -1;
 
     void Update() {
-        if (subtitlePending) {
+        if (subtitleDelay > 0) {
             subtitleDelay -= Time.deltaTime;
             if (subtitleDelay <= 0) {
-                subtitlePending = false;
                 SetSubtitle(lastSubtitle);
             }
         }
@@ -59,22 +58,12 @@ public class UIChair : MonoBehaviour {
     }
 
     static void SetActive(Component c, bool b) {
-        if (c != null) {
-            c.gameObject.SetActive(b);
-        }
-    }
-
-    static LocalizedStringEntry Entry(ManagedEntryRef entryRef) {
-        return entryRef.IsValid ? entryRef.As<LocalizedStringEntry>() : null;
+        c.gameObject.SetActive(b);
     }
 
     void SetSubtitle(LocalizedStringEntry entry) {
-        if (subtitleText != null) {
-            subtitleText.SetLocalizedText(entry);
-        }
-        if (subtitlePanel != null) {
-            subtitlePanel.SetActive(true);
-        }
+        subtitleText.SetLocalizedText(entry);
+        subtitlePanel.SetActive(true);
     }
 
     /// <summary>
@@ -93,12 +82,8 @@ public class UIChair : MonoBehaviour {
         }
 
         chair.lastSubtitle = entry;
-        if (delay > 0) {
-            chair.subtitlePending = true;
-            chair.subtitleDelay = delay;
-        }
-        else {
-            chair.subtitlePending = false;
+        chair.subtitleDelay = delay;
+        if (delay <= 0) {
             chair.SetSubtitle(entry);
         }
     }
@@ -108,10 +93,8 @@ public class UIChair : MonoBehaviour {
         if (chair == null) {
             return;
         }
-        chair.subtitlePending = false;
-        if (chair.subtitlePanel != null) {
-            chair.subtitlePanel.SetActive(false);
-        }
+        chair.subtitleDelay = 0;
+        chair.subtitlePanel.SetActive(false);
     }
 
     /// <summary>
@@ -122,12 +105,12 @@ public class UIChair : MonoBehaviour {
         if (chair == null) {
             return false;
         }
-        return chair.subtitlePending || (chair.subtitlePanel != null && chair.subtitlePanel.activeSelf);
+        return chair.subtitleDelay > 0 || chair.subtitlePanel.activeSelf;
     }
 
     public static void DoDialog1B(LocalizedStringEntry title, LocalizedStringEntry body, UnityAction buttonAction, LocalizedStringEntry buttonLabel) {
         UIChair chair = instance;
-        if (chair == null || chair.dialog1B == null) {
+        if (chair == null) {
             return;
         }
         SetActive(chair.dialog1B, true);
@@ -149,7 +132,7 @@ public class UIChair : MonoBehaviour {
     /// </summary>
     public static void OpenPauseMenu(UnityAction resume, UnityAction retry, LocalizedStringEntry text) {
         UIChair chair = instance;
-        if (chair == null || chair.pauseMenu == null) {
+        if (chair == null) {
             return;
         }
         SetActive(chair.pauseMenu, true);
@@ -157,13 +140,10 @@ public class UIChair : MonoBehaviour {
         chair.pauseMenu.SetButtonAction(resume, 0);
         chair.pauseMenu.SetButtonAction(retry, 1);
 
-        BackToMain backToMain = chair.pauseMenu.GetComponentInChildren<BackToMain>();
-        chair.pauseMenu.SetButtonAction(backToMain != null ? new UnityAction(backToMain.ButtonClicked) : null, 2);
+        chair.pauseMenu.SetButtonAction(chair.pauseMenu.GetComponentInChildren<BackToMain>().ButtonClicked, 2);
 
-        if (chair.pageMap != null) {
-            SetActive(chair.pageMap, true);
-            chair.pageMap.UpdateMapMarkers();
-        }
+        SetActive(chair.pageMap, true);
+        chair.pageMap.UpdateMapMarkers();
     }
 
     /// <summary>
@@ -172,11 +152,11 @@ public class UIChair : MonoBehaviour {
     /// </summary>
     public static void DoWinScreen(ManagedEntryRef title, ManagedEntryRef[] texts, UnityAction complete) {
         UIChair chair = instance;
-        if (chair == null || chair.winScreen == null) {
+        if (chair == null) {
             return;
         }
         chair.winTitle = title;
-        chair.winTexts = texts != null ? texts : new ManagedEntryRef[0];
+        chair.winTexts = texts;
         chair.winComplete = complete;
         chair.winPage = 0;
         chair.winHideTimer = -1;
@@ -185,8 +165,8 @@ public class UIChair : MonoBehaviour {
     }
 
     void ShowWinPage() {
-        winScreen.SetTitle(Entry(winTitle));
-        winScreen.SetBody(winPage < winTexts.Length ? Entry(winTexts[winPage]) : null);
+        winScreen.SetTitle(winTitle.As<LocalizedStringEntry>());
+        winScreen.SetBody(winTexts[winPage].As<LocalizedStringEntry>());
         winScreen.SetButtonAction(NextWinPage, 0);
     }
 
@@ -221,14 +201,14 @@ public class UIChair : MonoBehaviour {
 
     public static void DoContinueScreen() {
         UIChair chair = instance;
-        if (chair != null && chair.continueScreen != null) {
+        if (chair != null) {
             chair.continueScreen.SetActive(true);
         }
     }
 
     public static void HideContinueScreen() {
         UIChair chair = instance;
-        if (chair != null && chair.continueScreen != null) {
+        if (chair != null) {
             chair.continueScreen.SetActive(false);
         }
     }
@@ -254,7 +234,7 @@ public class UIChair : MonoBehaviour {
     /// </summary>
     public static void SetRotation() {
         UIChair chair = instance;
-        if (chair == null || CameraController.instance == null) {
+        if (chair == null) {
             return;
         }
         float yaw = CameraController.instance.activeCamera.rotation.eulerAngles.y;

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine (UnityEngine.Analytics.Analytics): records each custom event and prints it; sends nothing.
-using System;
 using System.Collections.Generic;
 using System.Text;
 

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine.SerializeField and the other inspector/component attributes,
-// UnityEngine.Serialization.FormerlySerializedAsAttribute): plain C# attributes holding their arguments; no editor reads them.
+// UnityEngine.Serialization.FormerlySerializedAsAttribute): plain C# attributes; no editor reads them.
 using System;
 
 namespace UnityEngine
@@ -21,11 +21,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class AddComponentMenu : Attribute
     {
-        public string componentMenu { get; private set; }
-
         public AddComponentMenu(string menuName)
         {
-            componentMenu = menuName;
         }
     }
 
@@ -43,11 +40,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)]
     public class TooltipAttribute : Attribute
     {
-        public readonly string tooltip;
-
         public TooltipAttribute(string tooltip)
         {
-            this.tooltip = tooltip;
         }
     }
 }
@@ -57,11 +51,8 @@ namespace UnityEngine.Serialization
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class FormerlySerializedAsAttribute : Attribute
     {
-        public string oldName { get; private set; }
-
         public FormerlySerializedAsAttribute(string oldName)
         {
-            this.oldName = oldName;
         }
     }
 }

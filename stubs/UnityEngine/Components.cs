@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine (UnityEngine.AudioClip, Light, LensFlare, Canvas, Animator, TextMesh, ParticleSystem, AnimationEvent): plain C# data, no sound, light or animation.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -16,7 +15,6 @@ namespace UnityEngine
         public int samples { get; private set; }
         public int channels { get; private set; }
         public int frequency { get; private set; }
-        public float length { get { return frequency > 0 ? (float)samples / frequency : 0f; } }
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
@@ -59,8 +57,6 @@ namespace UnityEngine
 
     public sealed class Light : Behaviour
     {
-        public float intensity { get; set; } = 1f;
-        public Color color { get; set; } = Color.white;
     }
 
     public sealed class LensFlare : Behaviour
@@ -74,45 +70,25 @@ namespace UnityEngine
     /// <summary>Plays nothing: records what it is told.</summary>
     public sealed class Animator : Behaviour
     {
-        private readonly Dictionary<string, bool> _bools = new Dictionary<string, bool>();
-
         /// <summary>Names given to SetTrigger, in call order.</summary>
         public readonly List<string> triggers = new List<string>();
-        /// <summary>State names given to Play, in call order.</summary>
-        public readonly List<string> played = new List<string>();
 
         public void SetTrigger(string name) { triggers.Add(name); }
-        public void Play(string stateName) { played.Add(stateName); }
-        public void SetBool(string name, bool value) { _bools[name] = value; }
-
-        public bool GetBool(string name)
-        {
-            bool value;
-            return _bools.TryGetValue(name, out value) && value;
-        }
     }
 
     public sealed class TextMesh : Component
     {
         public string text { get; set; } = "";
-        public Color color { get; set; } = Color.white;
     }
 
     public sealed class ParticleSystem : Component
     {
         /// <summary>Settable here so a scene can give its length (Unity sets it in the editor).</summary>
         public float duration { get; set; } = 5f;
-        public bool isPlaying { get; private set; }
-
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
     }
 
     public sealed class AnimationEvent
     {
-        public string functionName { get; set; } = "";
         public string stringParameter { get; set; } = "";
-        public float floatParameter { get; set; }
-        public int intParameter { get; set; }
     }
 }

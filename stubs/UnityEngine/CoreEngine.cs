@@ -11,7 +11,6 @@ namespace UnityEngine
     {
         public static readonly List<string> openedUrls = new List<string>();   // Application.OpenURL, in order
         public static bool quitRequested;                                       // Application.Quit was called
-        public static bool logToConsole;                                        // Print also writes to the console
         public static bool userDeniesAuthorization;                             // RequestUserAuthorization answers no
         public static readonly List<Exception> exceptions = new List<Exception>(); // thrown by messages and coroutines (each also logged)
         private static readonly List<string> log = new List<string>();
@@ -152,8 +151,6 @@ namespace UnityEngine
         public static void Print(string line)
         {
             log.Add(line);
-            if (logToConsole)
-                Console.WriteLine(line);
         }
     }
 
@@ -624,7 +621,7 @@ namespace UnityEngine
 
         // ---- Instantiate ----
 
-        internal static Object Clone(Object original, bool placed, Vector3 position, Quaternion rotation)
+        internal static Object Clone(Object original)
         {
             if (ReferenceEquals(original, null))
                 throw new ArgumentException("The Object you want to instantiate is null.");
@@ -641,8 +638,8 @@ namespace UnityEngine
             Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             GameObject root = CloneTree(source, null, map);
             root.name = source.name + "(Clone)";
-            root.m_Transform.m_LocalPosition = placed ? position : source.m_Transform.position;
-            root.m_Transform.m_LocalRotation = placed ? rotation : source.m_Transform.rotation;
+            root.m_Transform.m_LocalPosition = source.m_Transform.position;
+            root.m_Transform.m_LocalRotation = source.m_Transform.rotation;
             foreach (KeyValuePair<object, object> pair in new List<KeyValuePair<object, object>>(map))
                 if (pair.Key is Component)
                     CopyFields((Component)pair.Key, (Component)pair.Value, map);

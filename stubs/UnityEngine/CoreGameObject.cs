@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine.GameObject): plain C# replacement, no native side.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 
@@ -14,10 +13,6 @@ namespace UnityEngine
         internal bool m_Template;           // a registered resource: it and its children stay out of the scene
         internal bool m_DontDestroyOnLoad;
         private string m_Tag = "Untagged";
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name)
         {
@@ -53,11 +48,6 @@ namespace UnityEngine
         {
             get { return m_Tag; }
             set { m_Tag = value; }
-        }
-
-        public bool CompareTag(string tag)
-        {
-            return m_Tag == tag;
         }
 
         public bool activeSelf { get { return m_ActiveSelf; } }

@@ -85,11 +85,6 @@ namespace UnityEngine
             Engine.Destroy(obj);
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            Engine.DestroyNow(obj);
-        }
-
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject;
@@ -99,24 +94,9 @@ namespace UnityEngine
                 go.m_DontDestroyOnLoad = true;
         }
 
-        public static Object Instantiate(Object original)
-        {
-            return Engine.Clone(original, false, Vector3.zero, Quaternion.identity);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Engine.Clone(original, true, position, rotation);
-        }
-
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)Engine.Clone(original, false, Vector3.zero, Quaternion.identity);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)Engine.Clone(original, true, position, rotation);
+            return (T)Engine.Clone(original);
         }
 
         // The earliest-created match on an active object (never a resource template).
@@ -139,11 +119,6 @@ namespace UnityEngine
                 found.Add((T)o);
             return found.ToArray();
         }
-
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            return new List<Object>(Engine.FindAll(type)).ToArray();
-        }
     }
 
     public class Component : Object
@@ -156,27 +131,13 @@ namespace UnityEngine
         public GameObject gameObject { get { return m_GameObject; } }
         public Transform transform { get { return m_GameObject.transform; } }
 
-        public string tag
-        {
-            get { return m_GameObject.tag; }
-            set { m_GameObject.tag = value; }
-        }
-
-        public bool CompareTag(string tag)
-        {
-            return m_GameObject.CompareTag(tag);
-        }
-
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
-        public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
 
-        public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
         public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
     }
 
@@ -216,18 +177,6 @@ namespace UnityEngine
             if (routine != null && routine.m_Owner == this)
                 routine.m_Done = true;
         }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine co in Engine.coroutines)
-                if (co.m_Owner == this && co.m_Routine == routine)
-                    co.m_Done = true;
-        }
-
-        public void StopAllCoroutines()
-        {
-            Engine.KillCoroutines(this);
-        }
     }
 
     public sealed class Coroutine
@@ -262,7 +211,6 @@ namespace UnityEngine
     public class AsyncOperation
     {
         public bool isDone { get; internal set; }
-        public float progress { get { return isDone ? 1f : 0f; } }
 
         internal AsyncOperation(bool done)
         {

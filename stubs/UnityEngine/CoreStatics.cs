@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.Time, Application, Resources, Input, Gyroscope, Debug): plain C# replacement;
 // the host sets the device's values and the input through EngineHost.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -16,7 +15,6 @@ namespace UnityEngine
 
     public enum UserAuthorization
     {
-        WebCam = 1,
         Microphone = 2
     }
 
@@ -94,11 +92,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static T Load<T>(string path) where T : Object
-        {
-            return Load(path) as T;
-        }
-
         // Everything registered at path or below it ("" for all), in registration order.
         public static Object[] LoadAll(string path)
         {
@@ -118,7 +111,6 @@ namespace UnityEngine
     public sealed class Gyroscope
     {
         public Quaternion attitude { get; internal set; }
-        public bool enabled { get; set; }
 
         internal Gyroscope()
         {
@@ -190,10 +182,7 @@ namespace UnityEngine
     public sealed class Debug
     {
         public static void Log(object message) { EngineHost.Print(Text(message)); }
-        public static void Log(object message, Object context) { Log(message); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarning(object message) { EngineHost.Print("Warning: " + Text(message)); }
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { EngineHost.Print("Error: " + Text(message)); }
         public static void LogError(object message, Object context) { LogError(message); }
 

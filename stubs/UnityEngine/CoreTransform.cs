@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine (UnityEngine.Transform, RectTransform): plain C# replacement, real TRS math, no layout.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -23,12 +22,6 @@ namespace UnityEngine
             set { m_LocalPosition = value; }
         }
 
-        public Quaternion localRotation
-        {
-            get { return m_LocalRotation; }
-            set { m_LocalRotation = value; }
-        }
-
         public Vector3 localScale
         {
             get { return m_LocalScale; }
@@ -47,21 +40,7 @@ namespace UnityEngine
             set { m_LocalRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
         }
 
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
-        }
-
-        public Vector3 localEulerAngles
-        {
-            get { return m_LocalRotation.eulerAngles; }
-            set { m_LocalRotation = Quaternion.Euler(value); }
-        }
-
         public Vector3 forward { get { return rotation * Vector3.forward; } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
 
         public Vector3 TransformPoint(Vector3 position)
         {
@@ -82,11 +61,6 @@ namespace UnityEngine
         }
 
         // Directions ignore scale, as in Unity.
-        public Vector3 TransformDirection(Vector3 direction)
-        {
-            return rotation * direction;
-        }
-
         public Vector3 InverseTransformDirection(Vector3 direction)
         {
             return Quaternion.Inverse(rotation) * direction;
@@ -96,11 +70,6 @@ namespace UnityEngine
         {
             get { return m_Parent; }
             set { SetParent(value, true); }
-        }
-
-        public Transform root
-        {
-            get { return m_Parent == null ? this : m_Parent.root; }
         }
 
         public void SetParent(Transform parent)
@@ -135,13 +104,6 @@ namespace UnityEngine
                 else
                     Engine.Deactivate(go);
             }
-        }
-
-        public int childCount { get { return m_Children.Count; } }
-
-        public Transform GetChild(int index)
-        {
-            return m_Children[index];
         }
 
         // Path of child names, "a/b"; inactive children count.

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine (UnityEngine.Microphone): plain C# replacement, a microphone that hears silence; its clip fills as game time passes.
-using System;
 
 namespace UnityEngine
 {

@@ -13,23 +13,19 @@ namespace UnityEngine
         {
             hitInfo = new RaycastHit();
             float distance;
-            Vector3 normal;
-            if (!enabled || !gameObject.activeInHierarchy || !Intersect(ray, out distance, out normal) || distance > maxDistance)
+            if (!enabled || !gameObject.activeInHierarchy || !Intersect(ray, out distance) || distance > maxDistance)
             {
                 return false;
             }
             hitInfo.collider = this;
             hitInfo.distance = distance;
-            hitInfo.point = ray.GetPoint(distance);
-            hitInfo.normal = normal;
             return true;
         }
 
-        /// <summary>Distance along the (unit) ray to where it enters the shape, and the world normal there.</summary>
-        internal virtual bool Intersect(Ray ray, out float distance, out Vector3 normal)
+        /// <summary>Distance along the (unit) ray to where it enters the shape.</summary>
+        internal virtual bool Intersect(Ray ray, out float distance)
         {
             distance = 0f;
-            normal = Vector3.zero;
             return false;
         }
     }
@@ -40,10 +36,9 @@ namespace UnityEngine
         public Vector3 size { get; set; } = Vector3.one;
 
         // Slab test in the box's local space; the local ray keeps the world ray's parameter, so t is the world distance.
-        internal override bool Intersect(Ray ray, out float distance, out Vector3 normal)
+        internal override bool Intersect(Ray ray, out float distance)
         {
             distance = 0f;
-            normal = Vector3.zero;
             Vector3 o = transform.InverseTransformPoint(ray.origin);
             Vector3 d = transform.InverseTransformPoint(ray.origin + ray.direction) - o;
             float[] origin = { o.x, o.y, o.z };
@@ -53,7 +48,6 @@ namespace UnityEngine
             float tEnter = float.NegativeInfinity;
             float tExit = float.PositiveInfinity;
             int axis = -1;
-            float side = 0f;
             for (int i = 0; i < 3; i++)
             {
                 float min = c[i] - half[i];
@@ -68,19 +62,16 @@ namespace UnityEngine
                 }
                 float t1 = (min - origin[i]) / dir[i];
                 float t2 = (max - origin[i]) / dir[i];
-                float s = -1f;
                 if (t1 > t2)
                 {
                     float t = t1;
                     t1 = t2;
                     t2 = t;
-                    s = 1f;
                 }
                 if (t1 > tEnter)
                 {
                     tEnter = t1;
                     axis = i;
-                    side = s;
                 }
                 tExit = Math.Min(tExit, t2);
                 if (tEnter > tExit)
@@ -92,9 +83,7 @@ namespace UnityEngine
             {
                 return false;
             }
-            Vector3 localNormal = new Vector3(axis == 0 ? side : 0f, axis == 1 ? side : 0f, axis == 2 ? side : 0f);
             distance = tEnter;
-            normal = (transform.rotation * localNormal).normalized;
             return true;
         }
     }

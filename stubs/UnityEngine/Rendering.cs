@@ -6,8 +6,6 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        private float _aspect = -1f;
-
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
         public RenderTexture targetTexture { get; set; }
@@ -15,11 +13,9 @@ namespace UnityEngine
         public int pixelWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
         public int pixelHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
 
-        /// <summary>Width over height of the view, unless set explicitly.</summary>
         public float aspect
         {
-            get { return _aspect > 0f ? _aspect : (float)pixelWidth / pixelHeight; }
-            set { _aspect = value; }
+            get { return (float)pixelWidth / pixelHeight; }
         }
 
         /// <summary>The first enabled camera on an active object tagged "MainCamera", else the first enabled camera.</summary>
@@ -77,14 +73,6 @@ namespace UnityEngine
         private Material _material;
         private MaterialPropertyBlock _block;
 
-        public bool enabled { get; set; } = true;
-
-        public Material sharedMaterial
-        {
-            get { return _material; }
-            set { _material = value; }
-        }
-
         /// <summary>The renderer's own material: the shared one is copied on first access, as in Unity.</summary>
         public Material material
         {
@@ -96,14 +84,6 @@ namespace UnityEngine
                     _material.owner = this;
                 }
                 return _material;
-            }
-            set
-            {
-                _material = value;
-                if (value != null)
-                {
-                    value.owner = this;
-                }
             }
         }
 
@@ -129,7 +109,6 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        private Dictionary<string, object> _values = new Dictionary<string, object>();
         private Dictionary<string, Vector2> _offsets = new Dictionary<string, Vector2>();
         internal Renderer owner;
 
@@ -140,28 +119,9 @@ namespace UnityEngine
         public Material(Material source)
         {
             name = source.name;
-            _values = new Dictionary<string, object>(source._values);
             _offsets = new Dictionary<string, Vector2>(source._offsets);
         }
 
-        public Color color
-        {
-            get { return GetColor("_Color"); }
-            set { SetColor("_Color", value); }
-        }
-
-        public Texture mainTexture
-        {
-            get { return GetTexture("_MainTex"); }
-            set { SetTexture("_MainTex", value); }
-        }
-
-        public void SetColor(string name, Color value) { _values[name] = value; }
-        public Color GetColor(string name) { return MaterialPropertyBlock.Read<Color>(_values, name); }
-        public void SetFloat(string name, float value) { _values[name] = value; }
-        public float GetFloat(string name) { return MaterialPropertyBlock.Read<float>(_values, name); }
-        public void SetTexture(string name, Texture value) { _values[name] = value; }
-        public Texture GetTexture(string name) { return MaterialPropertyBlock.Read<Texture>(_values, name); }
         public void SetTextureOffset(string name, Vector2 value) { _offsets[name] = value; }
 
         public Vector2 GetTextureOffset(string name)
@@ -175,13 +135,10 @@ namespace UnityEngine
     {
         private readonly Dictionary<string, object> _values = new Dictionary<string, object>();
 
-        public bool isEmpty { get { return _values.Count == 0; } }
-
         public void Clear() { _values.Clear(); }
         public void SetColor(string name, Color value) { _values[name] = value; }
         public Color GetColor(string name) { return Read<Color>(_values, name); }
         public void SetFloat(string name, float value) { _values[name] = value; }
-        public float GetFloat(string name) { return Read<float>(_values, name); }
 
         internal void CopyFrom(MaterialPropertyBlock other)
         {
@@ -219,17 +176,11 @@ namespace UnityEngine
         }
 
         public static void SetGlobalFloat(int nameID, float value) { _globals[nameID] = value; }
-        public static void SetGlobalFloat(string name, float value) { SetGlobalFloat(PropertyToID(name), value); }
         public static float GetGlobalFloat(int nameID) { return ReadGlobal<float>(nameID); }
         public static float GetGlobalFloat(string name) { return GetGlobalFloat(PropertyToID(name)); }
         public static void SetGlobalVector(int nameID, Vector4 value) { _globals[nameID] = value; }
-        public static void SetGlobalVector(string name, Vector4 value) { SetGlobalVector(PropertyToID(name), value); }
         public static Vector4 GetGlobalVector(int nameID) { return ReadGlobal<Vector4>(nameID); }
         public static Vector4 GetGlobalVector(string name) { return GetGlobalVector(PropertyToID(name)); }
-        public static void SetGlobalColor(int nameID, Color value) { _globals[nameID] = value; }
-        public static void SetGlobalColor(string name, Color value) { SetGlobalColor(PropertyToID(name), value); }
-        public static Color GetGlobalColor(int nameID) { return ReadGlobal<Color>(nameID); }
-        public static Color GetGlobalColor(string name) { return GetGlobalColor(PropertyToID(name)); }
 
         /// <summary>Forgets every global value (for EngineHost.Reset); property ids stay as they are.</summary>
         internal static void ClearGlobals()

@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine.Screen, SystemInfo, QualitySettings, PlayerPrefs and the platform enums):
 // plain C# replacement; the device's values are set by the host or a test.
-using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -41,11 +40,6 @@ namespace UnityEngine
             Screen.width = width;
             Screen.height = height;
             fullScreen = fullscreen;
-        }
-
-        public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate)
-        {
-            SetResolution(width, height, fullscreen);
         }
     }
 
@@ -117,16 +111,6 @@ namespace UnityEngine
             ints[key] = value;
         }
 
-        public static bool HasKey(string key)
-        {
-            return ints.ContainsKey(key);
-        }
-
-        public static void DeleteKey(string key)
-        {
-            ints.Remove(key);
-        }
-
         public static void DeleteAll()
         {
             ints.Clear();
@@ -176,95 +160,34 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
-        OSXEditor = 0,
         OSXPlayer = 1,
         WindowsPlayer = 2,
-        WindowsEditor = 7,
         IPhonePlayer = 8,
         Android = 11,
         LinuxPlayer = 13,
-        LinuxEditor = 16,
     }
 
     public enum SystemLanguage
     {
-        Afrikaans = 0,
-        Arabic = 1,
-        Basque = 2,
-        Belarusian = 3,
-        Bulgarian = 4,
-        Catalan = 5,
         Chinese = 6,
-        Czech = 7,
-        Danish = 8,
-        Dutch = 9,
         English = 10,
-        Estonian = 11,
-        Faroese = 12,
-        Finnish = 13,
         French = 14,
         German = 15,
-        Greek = 16,
-        Hebrew = 17,
-        Hungarian = 18,
-        Icelandic = 19,
-        Indonesian = 20,
         Italian = 21,
         Japanese = 22,
         Korean = 23,
-        Latvian = 24,
-        Lithuanian = 25,
-        Norwegian = 26,
-        Polish = 27,
-        Portuguese = 28,
-        Romanian = 29,
         Russian = 30,
-        SerboCroatian = 31,
-        Slovak = 32,
-        Slovenian = 33,
         Spanish = 34,
-        Swedish = 35,
-        Thai = 36,
-        Turkish = 37,
-        Ukrainian = 38,
-        Vietnamese = 39,
-        ChineseSimplified = 40,
-        ChineseTraditional = 41,
-        Unknown = 42,
     }
 
     public enum KeyCode
     {
-        None = 0,
-        Backspace = 8,
-        Tab = 9,
-        Return = 13,
         Escape = 27,
-        Space = 32,
-        Alpha0 = 48,
-        Alpha1 = 49,
-        Alpha2 = 50,
-        Alpha3 = 51,
-        Alpha4 = 52,
-        Alpha5 = 53,
-        Alpha6 = 54,
-        Alpha7 = 55,
-        Alpha8 = 56,
-        Alpha9 = 57,
-        UpArrow = 273,
-        DownArrow = 274,
-        RightArrow = 275,
-        LeftArrow = 276,
-        Home = 278,
         End = 279,
-        Mouse0 = 323,
     }
 
     public enum RenderTextureFormat
     {
         ARGB32 = 0,
-        Depth = 1,
-        ARGBHalf = 2,
-        Default = 7,
     }
 }

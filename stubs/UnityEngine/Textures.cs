@@ -21,8 +21,6 @@ namespace UnityEngine
         }
 
         public Color GetPixel(int x, int y) { return pixels[y * width + x]; }
-        public void SetPixel(int x, int y, Color color) { pixels[y * width + x] = color; }
-        public Color[] GetPixels() { return (Color[])pixels.Clone(); }
 
         /// <summary>Row by row from the bottom left, width * height colours.</summary>
         public void SetPixels(Color[] colors)
@@ -44,14 +42,8 @@ namespace UnityEngine
         {
             this.width = width;
             this.height = height;
-            this.depth = depth;
-            this.format = format;
         }
 
-        public static RenderTexture active { get; set; }
-
-        public int depth { get; set; }
-        public RenderTextureFormat format { get; set; }
         public bool generateMips { get; set; }
         public int antiAliasing { get; set; } = 1;
 
@@ -64,7 +56,6 @@ namespace UnityEngine
             return true;
         }
 
-        public bool IsCreated() { return pixels != null; }
         public void Release() { pixels = null; }
 
         public void DiscardContents()
@@ -82,12 +73,9 @@ namespace UnityEngine
         {
         }
 
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect };
+            return new Sprite();
         }
     }
 }

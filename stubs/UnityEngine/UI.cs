@@ -13,7 +13,6 @@ namespace UnityEngine.Events
         private readonly List<UnityAction> _calls = new List<UnityAction>();
 
         public void AddListener(UnityAction call) { _calls.Add(call); }
-        public void RemoveListener(UnityAction call) { _calls.RemoveAll(c => c.Equals(call)); }
         public void RemoveAllListeners() { _calls.Clear(); }
 
         /// <summary>Calls the listeners in the order they were added; ones added during the call wait for the next.</summary>
@@ -31,11 +30,6 @@ namespace UnityEngine.EventSystems
 {
     public enum EventTriggerType
     {
-        PointerEnter = 0,
-        PointerExit = 1,
-        PointerDown = 2,
-        PointerUp = 3,
-        PointerClick = 4
     }
 
     public class PointerEventData
@@ -43,17 +37,10 @@ namespace UnityEngine.EventSystems
         public enum InputButton
         {
             Left = 0,
-            Right = 1,
-            Middle = 2
+            Right = 1
         }
 
         public InputButton button { get; set; }
-        public Vector2 position { get; set; }
-    }
-
-    public interface IPointerClickHandler
-    {
-        void OnPointerClick(PointerEventData eventData);
     }
 }
 
@@ -86,7 +73,6 @@ namespace UnityEngine.UI
     public class RawImage : Graphic
     {
         public Texture texture { get; set; }
-        public Rect uvRect { get; set; } = new Rect(0f, 0f, 1f, 1f);
     }
 
     public class Selectable : MonoBehaviour
@@ -95,7 +81,7 @@ namespace UnityEngine.UI
 
         public bool interactable { get; set; } = true;
 
-        /// <summary>The graphic the selectable tints; the first Graphic on its object unless set (Unity fills it in when the component is added).</summary>
+        /// <summary>The graphic the selectable tints: the first Graphic on its object (Unity fills it in when the component is added).</summary>
         public Graphic targetGraphic
         {
             get
@@ -106,13 +92,11 @@ namespace UnityEngine.UI
                 }
                 return _targetGraphic;
             }
-            set { _targetGraphic = value; }
         }
 
         public Image image
         {
             get { return targetGraphic as Image; }
-            set { targetGraphic = value; }
         }
 
         public virtual bool IsInteractable()
@@ -121,7 +105,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Button : Selectable, IPointerClickHandler
+    public class Button : Selectable
     {
         public class ButtonClickedEvent : UnityEvent
         {

@@ -51,8 +51,8 @@ namespace UnityEngine
 
         private bool hasFrame { get { return isPlaying && Time.frameCount > playFrame; } }
 
-        public override int width { get { return hasFrame ? requestedWidth : PlaceholderSize; } set { } }
-        public override int height { get { return hasFrame ? requestedHeight : PlaceholderSize; } set { } }
+        public override int width { get { return hasFrame ? requestedWidth : PlaceholderSize; } }
+        public override int height { get { return hasFrame ? requestedHeight : PlaceholderSize; } }
 
         // A new frame arrives every frame after the one Play was called in.
         public bool didUpdateThisFrame { get { return hasFrame; } }

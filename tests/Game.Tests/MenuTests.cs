@@ -205,6 +205,24 @@ public class MenuTests
         Print();
         foreach (string zone in new[] { "STORE_1", "STORE_2", "VR_OFFER", "RETENTION_1", "RETENTION_2" })
             Assert.Contains("no ad to show for zone FUSE_ZONE_" + zone, seen);
+
+        // audio is silenced for the ad, and restored when none showed
+        DALVEROFuseManager.ShowAd("FUSE_ZONE_VR_OFFER");
+        Assert.True(DarkTonic.MasterAudio.MasterAudio.isMuted && DarkTonic.MasterAudio.MasterAudio.isPaused);
+        GameHost.Execute("wait 0.1");
+        Assert.False(DarkTonic.MasterAudio.MasterAudio.isMuted || DarkTonic.MasterAudio.MasterAudio.isPaused);
+
+        // rewards, raised here by the test alone: VR opens its options, the bonus chapter hides the offers
+        GameHost.Execute("click Back");
+        GameHost.Execute("tap OffersSign");
+        FuseSDK.RaiseRewardedAdCompletedForTest(new FuseMisc.RewardedInfo { RewardItem = "VR Unlocked" });
+        Assert.Contains("buttons: Accept, Back", Buttons());
+        GameHost.Execute("click Back");
+        GameHost.Execute("wait 1");
+        GameHost.Execute("tap OffersSign");
+        FuseSDK.RaiseRewardedAdCompletedForTest(new FuseMisc.RewardedInfo { RewardItem = "Bonus Chapter Unlocked" });
+        Assert.DoesNotContain("BonusOffer", Buttons());
+        Assert.True(DALVEROFuseManager.HasWatchedVRMovie && DALVEROFuseManager.HasWatchedBonusChapterMovie);
     }
 
     [Fact]

@@ -34,7 +34,7 @@ namespace DALVERO.Core
         public string GetLocalizedParamString(params string[] args_)
         {
             string text = GetLocalizedString();
-            if (args_ == null || args_.Length == 0)
+            if (args_.Length == 0)
                 return text;
             return string.Format(text, args_);
         }

@@ -106,21 +106,15 @@ namespace DALVERO.Core
 
         /// <summary>
         /// Deactivates the instance and returns it to its prefab's pool; an instance not made by
-        /// Spawn is only deactivated. destroy_ destroys it instead, unparent_ moves it to the scene
-        /// root, resetTransform_ puts it back at the origin with no rotation and unit scale.
-        /// Despawning an instance already in its pool does nothing.
+        /// Spawn is only deactivated. unparent_ moves it to the scene root, resetTransform_ puts it
+        /// back at the origin with no rotation and unit scale. Despawning an instance already in
+        /// its pool does nothing.
         /// </summary>
-        public void Despawn(bool destroy_ = false, bool unparent_ = false, bool resetTransform_ = false)
+        public void Despawn(bool unparent_ = false, bool resetTransform_ = false)
         {
             if (_despawned)
                 return;
             _despawned = true;
-
-            if (destroy_)
-            {
-                Destroy(gameObject);
-                return;
-            }
 
             gameObject.SetActive(false);
             if (unparent_)
@@ -133,15 +127,7 @@ namespace DALVERO.Core
             }
 
             if (_prefab != null)
-            {
-                List<PoolObject> pool;
-                if (!_pools.TryGetValue(_prefab, out pool))
-                {
-                    pool = new List<PoolObject>();
-                    _pools[_prefab] = pool;
-                }
-                pool.Add(this);
-            }
+                _pools[_prefab].Add(this);
         }
 
         /// <summary>

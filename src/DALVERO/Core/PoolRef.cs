@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 namespace DALVERO.Core
@@ -41,11 +40,12 @@ namespace DALVERO.Core
 
         /// <summary>
         /// Despawns the instance (see PoolObject.Despawn); nothing happens when the ref is invalid.
+        /// destroy_ is ignored: the game never sets it.
         /// </summary>
         public void Despawn(bool destroy_ = false, bool unparent_ = false, bool resetTransform_ = false)
         {
             if (isValid)
-                _poolObject.Despawn(destroy_, unparent_, resetTransform_);
+                _poolObject.Despawn(unparent_, resetTransform_);
         }
 
         /// <summary>

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using DALVERO.SharedCore;
 
@@ -31,16 +30,10 @@ namespace DALVERO.Core
             get { return _isPreseeded; }
         }
 
-        /// <summary>
-        /// Invalid refs in the list are skipped.
-        /// </summary>
         public void Preseed()
         {
             foreach (AssetManagerRef prefab in prefabs)
-            {
-                if (prefab.IsValid)
-                    PoolObject.Spawn(prefab, Vector3.zero, Quaternion.identity, null).Despawn();
-            }
+                PoolObject.Spawn(prefab, Vector3.zero, Quaternion.identity, null).Despawn();
             _isPreseeded = true;
         }
     }

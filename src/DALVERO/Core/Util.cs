@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using DALVERO.SharedCore;
 
@@ -11,20 +10,12 @@ namespace DALVERO.Core
     public static class Util
     {
         /// <summary>
-        /// Used when the device does not report its density (Screen.dpi is 0).
-        /// </summary>
-        public const float DefaultDpi = 160f;
-
-        /// <summary>
-        /// Screen.dpi, or DefaultDpi when that is 0, so dividing by it is always safe.
+        /// Screen.dpi, or 160 when the device does not report it (0), so dividing by it is always
+        /// safe.
         /// </summary>
         public static float dpi
         {
-            get
-            {
-                float d = Screen.dpi;
-                return d > 0f ? d : DefaultDpi;
-            }
+            get { return Screen.dpi > 0f ? Screen.dpi : 160f; }
         }
 
         /// <summary>

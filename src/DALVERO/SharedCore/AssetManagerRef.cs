@@ -20,12 +20,6 @@ namespace DALVERO.SharedCore {
 
         // Now definitions of properties.
 
-        public string Path {
-            get {
-                return path;
-            }
-        }
-
         /// <summary>
         /// A ref counts as valid when it has a path. Whether anything is loaded from that path is
         /// not checked.

@@ -1,5 +1,3 @@
-using System;
-
 namespace DALVERO.SharedCore {
     /// <summary>
     /// The service that holds the catalog entries. It is handed to ManagedEntry.Initialize, so an

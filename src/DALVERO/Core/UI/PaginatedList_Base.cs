@@ -11,9 +11,9 @@ namespace DALVERO.Core.UI
     /// A list of data items shown as pooled element objects, one per item, under container. A left
     /// click on an element selects its item, a right click selects it the alternative way.
     /// </summary>
-    public class PaginatedList
+    public abstract class PaginatedList
     {
-        /// <summary>Parent of the element objects (the scene root when null)</summary>
+        /// <summary>Parent of the element objects</summary>
         public Transform container;
 
         protected List<object> _data = new List<object>();
@@ -25,14 +25,7 @@ namespace DALVERO.Core.UI
         private readonly List<PoolRef> _elements = new List<PoolRef>();
 
         /// <summary>Replaces the items and refreshes the elements</summary>
-        public virtual void SetData(IEnumerable data_)
-        {
-            _data.Clear();
-            foreach (object item in data_) {
-                _data.Add(item);
-            }
-            Refresh(_currentElementPrefab);
-        }
+        public abstract void SetData(IEnumerable data_);
 
         /// <summary>Inserts the item before index_ and refreshes the elements</summary>
         public virtual void InsertData(object data_, int index_)
@@ -59,9 +52,8 @@ namespace DALVERO.Core.UI
                 return;
             }
 
-            Vector3 position = container != null ? container.position : Vector3.zero;
             foreach (object item in _data) {
-                PoolRef element = PoolObject.Spawn(elementPrefab_, position, Quaternion.identity, container);
+                PoolRef element = PoolObject.Spawn(elementPrefab_, container.position, Quaternion.identity, container);
                 _elements.Add(element);
 
                 IScrollingListObject listObject = element.GetPoolObject<IScrollingListObject>();
@@ -71,9 +63,8 @@ namespace DALVERO.Core.UI
 
                 IClickable clickable = element.GetPoolObject<IClickable>();
                 if (clickable != null) {
-                    object selected = item;
-                    clickable.SetClickEvent(() => { if (Event_DataSelected != null) Event_DataSelected(selected); }, PointerEventData.InputButton.Left);
-                    clickable.SetClickEvent(() => { if (Event_DataSelected_Alt != null) Event_DataSelected_Alt(selected); }, PointerEventData.InputButton.Right);
+                    clickable.SetClickEvent(() => { if (Event_DataSelected != null) Event_DataSelected(item); }, PointerEventData.InputButton.Left);
+                    clickable.SetClickEvent(() => { if (Event_DataSelected_Alt != null) Event_DataSelected_Alt(item); }, PointerEventData.InputButton.Right);
                 }
             }
         }

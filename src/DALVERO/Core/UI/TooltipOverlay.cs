@@ -1,8 +1,8 @@
 namespace DALVERO.Core.UI
 {
     /// <summary>
-    /// Shows the tooltip of whatever target the pointer is over. Default is the shared overlay that
-    /// clickable elements use when nothing else is set.
+    /// Keeps the target the pointer is over, whose tooltip it would show (nothing is drawn here).
+    /// Default is the shared overlay that clickable elements use when nothing else is set.
     /// </summary>
     public class TooltipOverlay : ITooltipHandler
     {
@@ -19,11 +19,5 @@ namespace DALVERO.Core.UI
 
         /// <summary>The element whose tooltip is shown; null hides the tooltip.</summary>
         public ITooltip Target { get; set; }
-
-        /// <summary>The text on show: the target's tooltip, or null when there is no target.</summary>
-        public string Text
-        {
-            get { return Target == null ? null : Target.Tooltip; }
-        }
     }
 }

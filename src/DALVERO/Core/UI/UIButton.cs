@@ -8,7 +8,7 @@ namespace DALVERO.Core.UI
     using UnityEngine.UI;
 
     /// <summary>
-    /// A Button with one click action per mouse button, hover actions and drag callbacks. A left
+    /// A Button with one click action per mouse button and hover actions. A left
     /// click runs through onClick, so anything that presses the button reaches the left action.
     /// </summary>
     public class UIButton : Button
@@ -21,22 +21,16 @@ namespace DALVERO.Core.UI
         private Action _hoverEnter;
         private Action _hoverExit;
 
-        private Action<Vector3> _dragBegin;
-        private Action<Vector3, Vector3, Vector3> _drag;
-        private Action _dragRelease;
-
         /// <summary>Whether hovering this button should show a tooltip (read by the tooltip display)</summary>
         public bool TooltipEnabled { get; set; }
 
-        /// <summary>Whether the drag callbacks are in use; they are only stored here</summary>
+        /// <summary>Dragging settings; nothing drags here, so they are only stored</summary>
         public bool EnableDragging { get; set; }
         public float DraggingThresholdDistance { get; set; }
 
+        /// <summary>Nothing drags here, so the callbacks are not kept</summary>
         public void SetDragFunctions(Action<Vector3> dragBegin_, Action<Vector3, Vector3, Vector3> drag_, Action dragRelease_)
         {
-            _dragBegin = dragBegin_;
-            _drag = drag_;
-            _dragRelease = dragRelease_;
         }
 
         /// <summary>Replaces both hover actions; null clears one</summary>

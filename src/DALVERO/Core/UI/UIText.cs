@@ -1,6 +1,5 @@
 namespace DALVERO.Core.UI
 {
-    using UnityEngine;
     using UnityEngine.UI;
 
     /// <summary>A Text that can show a localized string entry</summary>

@@ -13,7 +13,6 @@ namespace DALVERO.SharedCore.Attributes {
 
         public RequireType(Type type) {
             this.type = type;
-            this.typeName = type == null ? null : type.FullName;
         }
 
         public RequireType(string typeName) {

@@ -4,12 +4,11 @@ namespace DALVERO.Core.UI.Internal
 
     /// <summary>
     /// A list element that keeps its data while it has no object, and shows it on a pooled
-    /// instance of prefab taken at Respawn (under parent) and given back at Despawn.
+    /// instance of prefab taken at Respawn and given back at Despawn.
     /// </summary>
     public class BaseScrollingPoolListElement
     {
         public GameObject prefab;
-        public Transform parent;
 
         protected IScrollingListObject _listObject;
         protected object vr;
@@ -48,8 +47,7 @@ namespace DALVERO.Core.UI.Internal
             if (prefab == null) {
                 return;
             }
-            Vector3 position = parent != null ? parent.position : Vector3.zero;
-            _poolRef = PoolObject.Spawn(prefab, position, Quaternion.identity, parent);
+            _poolRef = PoolObject.Spawn(prefab, Vector3.zero, Quaternion.identity, null);
             _listObject = _poolRef.GetPoolObject<IScrollingListObject>();
             if (_listObject != null) {
                 _listObject.SetData(vr);
