@@ -1,43 +1,16 @@
-using System;
-using System.IO;
-using System.Reflection;
 using DALVERO.Core;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 /// <summary>Hints and the chair dialog's page map, driven through the host's house scene.</summary>
 public class HintTests
 {
-    private static string Do(params string[] commands)
-    {
-        foreach (string command in commands)
-            GameHost.Execute(command);
-        string print = GameHost.ScreenPrint();
-        Assert.Empty(EngineHost.exceptions);
-        return print;
-    }
-
-    // A fresh device that has reached every chapter, in chapter n.
-    private static void Open(int n)
-    {
-        string[] args = { "--data", Path.Combine(Path.GetTempPath(), "hinttests", Guid.NewGuid().ToString("N")) };
-        GameHost.Start(args);
-        PlayerPrefs.SetInt("FurthestLevel", 5);
-        PlayerPrefs.Save();
-        GameHost.Start(args);
-        Do("click Night" + n, "wait 1.5");
-    }
-
     // In chapter n, its intro dialog closed when it has one.
     private static void Chapter(int n)
     {
-        Open(n);
+        Play.Chapter(n);
         Do(HouseScene.nights[n].introTextRef.IsValid ? "click Dialog Button" : "wait 0");
-    }
-
-    private static Progression.State State()
-    {
-        return (Progression.State)typeof(Progression).GetField("state", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Progression.instance);
     }
 
     private static LocalizedStringEntry Entry(string text)
@@ -48,7 +21,7 @@ public class HintTests
     [Fact]
     public void HintAfterWaitWithoutAFind()
     {
-        Open(1);
+        Play.Chapter(1); // its intro dialog open
         Do("wait 95"); // the intro dialog: not play
         Assert.Equal(Progression.State.INTRODUCTION, State());
         Assert.DoesNotContain("Hint", Do("click Dialog Button", "wait 89"));
@@ -113,7 +86,7 @@ public class HintTests
     [Fact]
     public void DialogTextsAndButtons()
     {
-        Open(1);
+        Play.Chapter(1); // its intro dialog open
         ChairDialog d = HouseScene.dialog;
         int calls = 0;
         d.SetButtonAction(() => calls += 1);

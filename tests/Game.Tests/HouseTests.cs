@@ -1,46 +1,17 @@
-using System;
-using System.IO;
 using System.Reflection;
 using DarkTonic.MasterAudio;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 /// <summary>The house scene's jobs, driven through the host's scenes and commands.</summary>
 public class HouseTests
 {
     private static PlayerNodeController Pnc { get { return PlayerNodeController.instance; } }
 
-    private static string Do(params string[] commands)
-    {
-        foreach (string command in commands)
-            GameHost.Execute(command);
-        string print = GameHost.ScreenPrint();
-        Assert.Empty(EngineHost.exceptions);
-        return print;
-    }
-
-    // A fresh device that has reached every chapter: the menu, then chapter n's button.
-    private static string Chapter(int n, params string[] options)
-    {
-        string[] args = new string[options.Length + 2];
-        args[0] = "--data";
-        args[1] = Path.Combine(Path.GetTempPath(), "housetests", Guid.NewGuid().ToString("N"));
-        options.CopyTo(args, 2);
-        GameHost.Start(args);
-        PlayerPrefs.SetInt("FurthestLevel", 5);
-        PlayerPrefs.Save();
-        GameHost.Start(args);
-        return Do("click Night" + n, "wait 1.5");
-    }
-
     private static FieldInfo Field(object o, string name)
     {
         return o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-    }
-
-    private static Progression.State State()
-    {
-        return (Progression.State)Field(Progression.instance, "state").GetValue(Progression.instance);
     }
 
     private static bool Playing(string group, string source)

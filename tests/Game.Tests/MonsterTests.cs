@@ -1,9 +1,8 @@
 using System;
-using System.IO;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.Analytics;
 using Xunit;
+using static Play;
 using C = NightCondition.NightConditionType;
 
 /// <summary>The monsters' jobs (spawning, death and restart, puppets, room helpers, leaving), through the host.</summary>
@@ -13,32 +12,11 @@ public class MonsterTests
     private static MonsterNode MNode(string name) { return HouseScene.monsterNodes[name]; }
     private static Room Room(string name) { return HouseScene.rooms[name]; }
 
-    private static string Do(params string[] commands)
-    {
-        foreach (string command in commands)
-            GameHost.Execute(command);
-        string print = GameHost.ScreenPrint();
-        Assert.Empty(EngineHost.exceptions);
-        return print;
-    }
-
     // A device that has reached every chapter, in chapter n past its intro dialog.
     private static void Chapter(int n, params string[] options)
     {
-        string[] args = new string[options.Length + 2];
-        args[0] = "--data";
-        args[1] = Path.Combine(Path.GetTempPath(), "monstertests", Guid.NewGuid().ToString("N"));
-        options.CopyTo(args, 2);
-        GameHost.Start(args);
-        PlayerPrefs.SetInt("FurthestLevel", 5);
-        PlayerPrefs.Save();
-        GameHost.Start(args);
-        Do("click Night" + n, "wait 1.5", "click Dialog Button");
-    }
-
-    private static Progression.State State()
-    {
-        return (Progression.State)typeof(Progression).GetField("state", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Progression.instance);
+        Play.Chapter(n, options);
+        Do("click Dialog Button");
     }
 
     private static void Until(Func<bool> done)

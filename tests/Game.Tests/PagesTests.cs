@@ -1,21 +1,17 @@
-using System;
-using System.IO;
-using System.Reflection;
 using DALVERO.Core;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 /// <summary>Pages, the book, winning a chapter and moving on, played through the host's house scene.</summary>
 public class PagesTests
 {
     private static string seen = "";
 
+    // Play's Do, keeping what was printed since the chapter started.
     private static string Do(params string[] commands)
     {
-        foreach (string command in commands)
-            GameHost.Execute(command);
-        string print = GameHost.ScreenPrint();
-        Assert.Empty(EngineHost.exceptions);
+        string print = Play.Do(commands);
         seen += print;
         return print;
     }
@@ -23,12 +19,11 @@ public class PagesTests
     // A device that has reached chapter `furthest`, aiming by looking (GyroFullScreen), in chapter n.
     private static string Chapter(int n, int furthest = 5)
     {
-        string[] args = { "--data", Path.Combine(Path.GetTempPath(), "pagestests", Guid.NewGuid().ToString("N")) };
-        GameHost.Start(args);
-        PlayerPrefs.SetInt("FurthestLevel", furthest);
-        PlayerPrefs.SetInt("ControlMode", 2);
-        PlayerPrefs.Save();
-        GameHost.Start(args);
+        Device(() =>
+        {
+            PlayerPrefs.SetInt("FurthestLevel", furthest);
+            PlayerPrefs.SetInt("ControlMode", 2);
+        });
         seen = "";
         return Do("click Night" + n, "wait 1.5");
     }
@@ -36,11 +31,6 @@ public class PagesTests
     private static string Pick(string loo, float wait = 0f)
     {
         return Do("look " + loo, "tap " + loo, "wait " + wait);
-    }
-
-    private static Progression.State State()
-    {
-        return (Progression.State)typeof(Progression).GetField("state", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Progression.instance);
     }
 
     private static Collectible Page(string name)

@@ -1,35 +1,14 @@
-using System;
 using System.Globalization;
-using System.IO;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static Play;
 using S = Typewriter.State;
 
 /// <summary>The tutorial (chapter 0, run by the Typewriter), driven through the host's commands.</summary>
 public class TutorialTests
 {
     private static PlayerNodeController Pnc { get { return PlayerNodeController.instance; } }
-
-    private static string Do(params string[] commands)
-    {
-        foreach (string command in commands)
-            GameHost.Execute(command);
-        string print = GameHost.ScreenPrint();
-        Assert.Empty(EngineHost.exceptions);
-        return print;
-    }
-
-    // A fresh device that has reached every chapter: the menu, then chapter n's button.
-    private static string Chapter(int n)
-    {
-        string[] args = { "--data", Path.Combine(Path.GetTempPath(), "tuttests", Guid.NewGuid().ToString("N")) };
-        GameHost.Start(args);
-        PlayerPrefs.SetInt("FurthestLevel", 5);
-        PlayerPrefs.Save();
-        GameHost.Start(args);
-        return Do("click Night" + n, "wait 1.5");
-    }
 
     private static S Step()
     {
