@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Reflection;
 using System.Text;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -90,6 +91,21 @@ public static class GameHost
         AssetManagerRef asset = new AssetManagerRef(path);
         prefabs.Add(asset);
         return asset;
+    }
+
+    // Sets a field (private serialized ones too), as the editor does.
+    public static void Set(object target, string field, object value)
+    {
+        for (Type t = target.GetType(); t != null; t = t.BaseType)
+        {
+            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+            if (f != null)
+            {
+                f.SetValue(target, value);
+                return;
+            }
+        }
+        throw new ArgumentException(target.GetType().Name + " has no field " + field);
     }
 
     /// <summary>Runs one command; false on quit (or once the game has quit).</summary>

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
+using static GameHost;
 using DALVERO.Core.UI;
 
 /// <summary>

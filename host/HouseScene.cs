@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
+using static GameHost;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using DALVERO.Core;
@@ -292,21 +292,6 @@ public static partial class HouseScene
         go.transform.parent = parent;
         go.transform.position = position;
         return go;
-    }
-
-    // Sets a field (private serialized ones too), as the editor does.
-    public static void Set(object target, string field, object value)
-    {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-            if (f != null)
-            {
-                f.SetValue(target, value);
-                return;
-            }
-        }
-        throw new ArgumentException(target.GetType().Name + " has no field " + field);
     }
 
     // Blank art: an object whose only look is a line of text in the screen print.

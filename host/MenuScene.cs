@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
+using static GameHost;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using DALVERO.Core;
@@ -124,12 +124,6 @@ public static class MenuScene
         GameObject go = new GameObject(name);
         go.transform.parent = parent;
         return go;
-    }
-
-    // Sets a private serialized field, as the editor does.
-    private static void Set(object target, string field, object value)
-    {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
     }
 
     private static GameObject Logo(LogoPicker picker, string language)

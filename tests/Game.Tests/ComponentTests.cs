@@ -15,11 +15,6 @@ public class ComponentTests
     private const BindingFlags Any = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
 
     // Sets a private serialized field, as the editor does.
-    private static void Set(object target, string field, object value)
-    {
-        target.GetType().GetField(field, Any).SetValue(target, value);
-    }
-
     private static GameObject Obj(string name, GameObject parent = null)
     {
         GameObject go = new GameObject(name);
@@ -50,7 +45,7 @@ public class ComponentTests
         ReticleFiller filler = Object.FindObjectOfType<ReticleFiller>();
         Image image = filler.transform.Find("Reticle/Cursor").GetComponent<Image>();
         Transform cursor = image.transform;
-        Set(filler, "fader", cursor.parent.gameObject.AddComponent<Fader>());
+        GameHost.Set(filler, "fader", cursor.parent.gameObject.AddComponent<Fader>());
         filler.gameObject.SetActive(false);
         filler.gameObject.SetActive(true);
         Assert.False(image.enabled); // hidden until drawn
@@ -67,7 +62,7 @@ public class ComponentTests
         EngineHost.Run(1.1f);
         Assert.Equal(0f, image.fillAmount);
         Assert.Equal(Color.white, image.color);
-        Set(filler, "decayRate", 0f);
+        GameHost.Set(filler, "decayRate", 0f);
         ReticleFiller.Fill = 0.5f;
         ReticleFiller.Color = Color.red;
         EngineHost.Run(0.1f);
@@ -111,10 +106,10 @@ public class ComponentTests
     {
         EngineHost.Reset();
         Palette palette = Obj("Palette").AddComponent<Palette>();
-        Set(palette, "minPulseSpeed", 1f);
-        Set(palette, "maxPulseSpeed", 2f);
-        Set(palette, "door1", Color.red);
-        Set(palette, "door2", Color.blue);
+        GameHost.Set(palette, "minPulseSpeed", 1f);
+        GameHost.Set(palette, "maxPulseSpeed", 2f);
+        GameHost.Set(palette, "door1", Color.red);
+        GameHost.Set(palette, "door2", Color.blue);
         GameObject simple = Obj("Blinger");
         simple.AddComponent<SimpleBlinger>();
         EngineHost.Run(1.5f); // 1.5 % 2: halfway through the sweep
@@ -289,7 +284,7 @@ public class ComponentTests
         house.SetActive(true); // no frames after this: its rules need the house
         monster.SendMessage("PlaySound", step); // no night
         Night night = Obj("Night", house).AddComponent<Night>();
-        Set(progression, "activeNight", night); // as StartOver does
+        GameHost.Set(progression, "activeNight", night); // as StartOver does
         night.timeOfNight = 0.9f;
         monster.SendMessage("PlaySound", step);
         Assert.False(Playing("creak", monster.transform));

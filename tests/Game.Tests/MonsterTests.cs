@@ -35,9 +35,9 @@ public class MonsterTests
     private static bool Cond(C type, params object[] settings)
     {
         NightCondition c = new NightCondition { type = type };
-        HouseScene.Set(c, "monster", Monster.Type.Slappy);
+        GameHost.Set(c, "monster", Monster.Type.Slappy);
         for (int i = 0; i + 1 < settings.Length; i += 2)
-            HouseScene.Set(c, (string)settings[i], settings[i + 1]);
+            GameHost.Set(c, (string)settings[i], settings[i + 1]);
         return c.Satisfied(0);
     }
 
@@ -128,7 +128,7 @@ public class MonsterTests
         Slappy.Puppet(false);
         EngineHost.Run(1);
         Assert.Equal(Monster.State.HUNT, Slappy.state);
-        HouseScene.Set(Slappy, "iTutorialForcePounce", true); // as the tutorial does
+        GameHost.Set(Slappy, "iTutorialForcePounce", true); // as the tutorial does
         Until(() => State() == Progression.State.JUMP_SCARE);
         Assert.True(Sent("PlayerDeathsWhileHiding_3"));
     }
