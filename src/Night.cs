@@ -97,13 +97,26 @@ public class Night : MonoBehaviour
     }
 
     /// <summary>
-    /// Puts the player on pn, or on the starting room's safe node when pn is null.
+    /// Puts the player on pn, or on the starting room's safe node when pn is null. Given a node (a
+    /// restart after a death), the night's clock starts again and the events that spawn a monster
+    /// are armed again, so the danger comes back on the night's own schedule.
     /// </summary>
     public void RestartPlayer(PlayerNode pn)
     {
         if (pn == null)
         {
             pn = startingRoom.safeNode;
+        }
+        else
+        {
+            timeOfNight = 0;
+            for (int i = 0; i < nightEvents.Count; i++)
+            {
+                if (nightEvents[i].SpawnsMonster())
+                {
+                    nightEvents[i].Restart();
+                }
+            }
         }
 
         PlayerNodeController pnc = PlayerNodeController.instance;
@@ -123,8 +136,8 @@ public class Night : MonoBehaviour
     }
 
     /// <summary>
-    /// Armed events fire once on the first evaluation where all their conditions hold; fired
-    /// events move their action sequence on.
+    /// Armed events fire on the first evaluation where all their conditions hold; fired events
+    /// move their action sequence on.
     /// </summary>
     void UpdateEvents(List<NightEvent> events)
     {

@@ -15,6 +15,7 @@ public class NightAction
         MESSAGE,        // obj.SendMessage(s); complete at once
         SPAWN_MONSTER,  // the chosen monster appears at obj's MonsterNode; complete at once
         SUBTITLE,       // shows the subtitle for f seconds; complete when it ends or is replaced
+        VICTORY_TEXT,   // SUBTITLE for a victory event, counted down while the victory screen runs
     }
     public NightActionType type;
 
@@ -62,6 +63,10 @@ public class NightAction
             case NightActionType.SUBTITLE:
                 // Progression marks this complete when the subtitle times out or is replaced.
                 Progression.instance.SubtitleText(subtitleRef.As<LocalizedStringEntry>(), f, this);
+                break;
+
+            case NightActionType.VICTORY_TEXT:
+                Progression.instance.VictoryText(subtitleRef.As<LocalizedStringEntry>(), f, this);
                 break;
         }
     }

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// A child of a Night. When every condition holds it fires once and runs its actions in order,
+/// A child of a Night. When every condition holds it fires and runs its actions in order,
 /// each one after the previous is complete. An event with a VICTORY condition is a victory event:
 /// it is only evaluated while the victory screen runs.
 /// </summary>
@@ -16,14 +16,17 @@ public class NightEvent : MonoBehaviour
 
     public bool IsVictoryEvent()
     {
-        for (int i = 0; i < conditions.Count; i++)
-        {
-            if (conditions[i].type == NightCondition.NightConditionType.VICTORY)
-            {
-                return true;
-            }
-        }
-        return false;
+        return HasCondition(NightCondition.NightConditionType.VICTORY);
+    }
+
+    bool HasCondition(NightCondition.NightConditionType type)
+    {
+        return conditions.Exists(c => c.type == type);
+    }
+
+    public bool SpawnsMonster()
+    {
+        return actions.Exists(a => a.type == NightAction.NightActionType.SPAWN_MONSTER);
     }
 
     public bool IsArmed()
@@ -88,7 +91,8 @@ public class NightEvent : MonoBehaviour
 
     /// <summary>
     /// Moves on past every completed action, starting the next one; actions that complete at once
-    /// run in the same frame.
+    /// run in the same frame. An event with a RANDOM_TIME condition arms itself again once its
+    /// last action is complete; that condition has already reset its own timer.
     /// </summary>
     public void Continue()
     {
@@ -98,6 +102,10 @@ public class NightEvent : MonoBehaviour
             if (actionIndex < actions.Count)
             {
                 actions[actionIndex].Run();
+            }
+            else if (HasCondition(NightCondition.NightConditionType.RANDOM_TIME))
+            {
+                fired = false;
             }
         }
     }

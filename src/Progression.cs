@@ -835,22 +835,7 @@ public class Progression : MonoBehaviour
             }
         }
 
-        // Scaled by GetDeltaTime, so subtitle countdowns stop while paused. When a subtitle
-        // expires, the NightAction that showed it is marked complete.
-        if (subtitleTime > 0)
-        {
-            subtitleTime -= GetDeltaTime();
-            if (subtitleTime <= 0)
-            {
-                subtitleTime = 0;
-                UIChair.HideSubtitle();
-
-                if (subtitleAction != null)
-                {
-                    subtitleAction.complete = true;
-                }
-            }
-        }
+        UpdateSubtitle();
 
         // Requires an exact match with pagesToWin. The sound and subtitle play once per run
         // because bookComplete is cleared only by StartOver.
@@ -872,6 +857,29 @@ public class Progression : MonoBehaviour
         }
 
         activeNight.UpdateNightEvents();
+    }
+
+    /// <summary>
+    /// Counts the subtitle or victory text down while PLAY or VICTORY updates.
+    /// </summary>
+    void UpdateSubtitle()
+    {
+        // Scaled by GetDeltaTime, so subtitle countdowns stop while paused. When a subtitle
+        // expires, the NightAction that showed it is marked complete.
+        if (subtitleTime > 0)
+        {
+            subtitleTime -= GetDeltaTime();
+            if (subtitleTime <= 0)
+            {
+                subtitleTime = 0;
+                UIChair.HideSubtitle();
+
+                if (subtitleAction != null)
+                {
+                    subtitleAction.complete = true;
+                }
+            }
+        }
     }
 
     void SpecialRestartExit()
@@ -1016,6 +1024,7 @@ public class Progression : MonoBehaviour
 
     void VictoryStateUpdate()
     {
+        UpdateSubtitle();
         activeNight.UpdateVictoryEvents();
     }
 
@@ -1320,9 +1329,12 @@ public class Progression : MonoBehaviour
     }
 
 
+    /// <summary>
+    /// SubtitleText for a victory event: VictoryStateUpdate counts it down.
+    /// </summary>
     public void VictoryText(LocalizedStringEntry s, float t, NightAction evt = null)
     {
-
+        SubtitleText(s, t, evt);
     }
 
 

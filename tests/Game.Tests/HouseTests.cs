@@ -250,6 +250,10 @@ public class HouseTests
         Assert.True(HouseScene.rooms["Hall"].Lit);
         Do("wait 1.5");
         Assert.False(HouseScene.rooms["Hall"].Lit);
+        Do("wait 18.5"); // then again, 20 to 30 s later
+        Assert.False(HouseScene.rooms["Hall"].Lit);
+        Do("wait 11");
+        Assert.True(HouseScene.rooms["Hall"].Lit);
     }
 
     [Fact]

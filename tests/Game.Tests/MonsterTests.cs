@@ -106,6 +106,17 @@ public class MonsterTests
     }
 
     [Fact]
+    public void DangerReturnsAfterADeath()
+    {
+        Chapter(3);
+        Until(() => State() == Progression.State.JUMP_SCARE);
+        Until(() => State() == Progression.State.PLAY);
+        float restart = Time.time;
+        Until(() => Slappy.gameObject.activeSelf);
+        Assert.InRange(Time.time - restart, 44.9f, 45.2f); // the night's clock started again
+    }
+
+    [Fact]
     public void Puppeting()
     {
         Chapter(3);

@@ -157,6 +157,10 @@ public class PagesTests
         Assert.Contains("Win Screen/Body: You made it through the night.", p);
         Assert.DoesNotContain("Subtitle", p);
         Assert.Contains("Subtitle/Text: Slappy is trapped in the book... for now.", Do("wait 1.2")); // a victory event
+        p = Do("wait 5");
+        Assert.DoesNotContain("Subtitle", p); // gone after its 5 s, the win screen still waits
+        Assert.Contains("Win Screen/Title", p);
+        Assert.True(HouseScene.nights[2].transform.Find("Victory line").GetComponent<NightEvent>().actions[0].complete);
         Assert.Contains("Body: But Slappy is still out there...", Do("click Next"));
         Do("click Next", "wait 2.8");
         Assert.Equal(Progression.State.VICTORY, State());
