@@ -22,7 +22,8 @@ public static class GameHost
 
     /// <summary>
     /// Options: --data DIR (persistentDataPath), --platform NAME (RuntimePlatform), --language NAME
-    /// (SystemLanguage), --dpi N, --memory MB, --gpu VERSION, --vr true (Merge.MSDK.VRMode).
+    /// (SystemLanguage), --dpi N, --memory MB, --gpu VERSION, --vr true (Merge.MSDK.VRMode),
+    /// --editor true (Application.isEditor).
     /// </summary>
     public static void Start(string[] args)
     {
@@ -45,6 +46,7 @@ public static class GameHost
                 case "--memory": SystemInfo.systemMemorySize = int.Parse(v, CultureInfo.InvariantCulture); break;
                 case "--gpu": SystemInfo.graphicsDeviceVersion = v; break;
                 case "--vr": Merge.MSDK.VRMode = bool.Parse(v); break;
+                case "--editor": Application.isEditor = bool.Parse(v); break;
                 default: throw new ArgumentException("unknown option " + args[i]);
             }
         }

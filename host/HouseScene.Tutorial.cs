@@ -37,7 +37,7 @@ public static partial class HouseScene
         t.tooPageLoos = Loos("Back from the desk", "Footprints to fireplace", "Study page", "Out of the closet").ToArray();
         t.tooLightLoos = Loos("Back from the fireplace", "Study light switch").ToArray();
         t.tooKeyLoos = Loos("Footprints to fireplace", "Study key").ToArray();
-        t.tooDoorLoos = Loos("Back from the fireplace", "Study door", "Leave the study").ToArray();
+        t.tooDoorLoos = Loos("Back from the fireplace", "Back from the desk", "Out of the closet", "Study door").ToArray();
         t.roomNeedingLight = study;
         t.doorThatIsBanged = doors["Study door"];
         Sign("State", t.doorThatIsBanged.transform, t.doorThatIsBanged.transform.position, "").AddComponent<DoorView>();

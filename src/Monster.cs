@@ -155,6 +155,7 @@ public class Monster : MonoBehaviour
         iTutorialForcePounce = false;
         puppetState = PuppetState.Idle;
         state = hunt ? State.HUNT : State.IDLE;
+        someMonsterPouncing = false;
         transform.position = node.transform.position;
         gameObject.SetActive(true);
     }

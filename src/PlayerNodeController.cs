@@ -24,9 +24,10 @@ public class PlayerNodeController : MonoBehaviour {
     public PlayerNode currentNode;
     public PlayerNode lastNode;
 
-    // When not empty only these loos can be picked; blacklisted ones never can.
+    // When not empty only these loos can be picked; blacklisted ones never can. A loo is
+    // blacklisted or not: adding it twice and removing it once leaves it pickable.
     public List<LookyLoo> looWhiteList = new List<LookyLoo>();
-    public List<LookyLoo> looBlackList = new List<LookyLoo>();
+    public HashSet<LookyLoo> looBlackList = new HashSet<LookyLoo>();
 
     // When set only loos of this room can be picked.
     public Room lookyLooOnlyRoom;

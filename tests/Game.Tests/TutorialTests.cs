@@ -105,7 +105,7 @@ public class TutorialTests
         Pick("Footprints to fireplace", "1.5");
         Assert.Contains("Subtitle/Text: Unlock the door.", Pick("Study key", "1"));
         Assert.Equal(S.GET_OUT, Step());
-        Pick("Back from the fireplace", "1.5");
+        Assert.DoesNotContain("Leave the study", Pick("Back from the fireplace", "1.5")); // the door, not the way out
         p = Pick("Study door", "1");
         Assert.Contains("log: MasterAudio: play VO room exit", p);
         Assert.Contains("Dialog/Title: Chapter 1: Lights Out", p);
@@ -130,6 +130,8 @@ public class TutorialTests
         Assert.Contains("Subtitle/Text: Someone is coming! Hide in the closet.", Do("wait 1.2"));
         Assert.Contains("Subtitle/Text: Hold your finger down to hide.", Pick("Hide in the closet", "1.5"));
         Assert.Equal(S.SLAPPY_ENTRANCE, Step());
+        Do("wait 4"); // not hiding again: caught again
+        Assert.True(HouseScene.player.IsCaught());
     }
 
     [Fact]
@@ -147,6 +149,7 @@ public class TutorialTests
         Assert.Equal(S.BACK_STORY, Step());
         Assert.Contains("Subtitle/Text: The typewriter is out of ink.", Do("wait 1.5"));
         Assert.Equal(S.WAIT_FOR_INK, Step());
+        Assert.Contains("can pick: Typewriter", Pick("Ink bottle", "1")); // blacklisted twice, freed once
 
         // a retry from here starts the tutorial over with the typewriter usable again
         Do("click Options Button", "click Retry", "wait 0.5");
