@@ -52,8 +52,6 @@ public class HintManager : MonoBehaviour
 	
 	private void Awake()
     {
-		// Subscribes to a static event without a matching unsubscribe, so the handler stays
-		// registered after this object is destroyed.
 		CollectionManager.OneCollected += OneCollected;
         for(int i = 0; i < roomAudio.Length; i++)
         {
@@ -71,6 +69,11 @@ public class HintManager : MonoBehaviour
         }
         initialized = true;
     }
+
+	private void OnDestroy()
+	{
+		CollectionManager.OneCollected -= OneCollected;
+	}
 
 	private void Start()
 	{

@@ -955,7 +955,11 @@ public class Progression : MonoBehaviour
 
     void PlayStateExit()
     {
-        UIChair.HideSubtitle();
+        // Going to PAUSE, PauseStateEnter hides the subtitle and remembers it.
+        if (state != State.PAUSE)
+        {
+            UIChair.HideSubtitle();
+        }
     }
 
 

@@ -95,11 +95,9 @@ public class Room : MonoBehaviour {
                 houseAudio.PlayGroupOnSource(audioHouseSourceObject, ambientLitLoop);
             }
             else {
-                // Going dark plays no switch sound. At start the lit loop is left alone and only
-                // the dark loop is started.
-                if (!start) {
-                    houseAudio.StopGroupOnSource(audioHouseSourceObject, ambientLitLoop);
-                }
+                // Going dark plays no switch sound. The lit loop is stopped even on start, because a
+                // reset can move a room from lit to dark.
+                houseAudio.StopGroupOnSource(audioHouseSourceObject, ambientLitLoop);
                 houseAudio.PlayGroupOnSource(audioHouseSourceObject, ambientDarkLoop);
             }
         }

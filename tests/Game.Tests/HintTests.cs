@@ -51,6 +51,14 @@ public class HintTests
     }
 
     [Fact]
+    public void OneCollectEventAfterReturningToTheMenu()
+    {
+        Chapter(1); // its placeholder page is collected on every load
+        Do("click Options Button", "click Main Menu", "wait 0.5", "click Night1", "wait 1.5");
+        Assert.Equal(2, UnityEngine.Analytics.Analytics.events.FindAll(e => e.Key == "fakeTutorialPage_CollectTime").Count);
+    }
+
+    [Fact]
     public void MapMarkers()
     {
         Chapter(1);

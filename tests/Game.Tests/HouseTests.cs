@@ -209,6 +209,12 @@ public class HouseTests
         Assert.DoesNotContain("ArtHouse/Living Room", Do());
         living.ArtRoomEnable(true);
         Assert.Contains("log: MasterAudio: play Living Room lit loop at Living Room audio", Do());
+
+        // a retry takes a room switched on back to dark, its lit loop stopped
+        Chapter(2);
+        Do("drag -1100 0", "tap Footprints to Kitchen", "wait 3.5", "tap Kitchen light switch", "click Options Button", "click Retry");
+        Assert.False(HouseScene.rooms["Kitchen"].Lit);
+        Assert.False(Playing("Kitchen lit loop", "Kitchen audio"));
     }
 
     [Fact]
@@ -229,6 +235,7 @@ public class HouseTests
         string p = Do("wait 3.5");
         Assert.False(kitchen.Lit);
         Assert.Contains("Subtitle/Text: The kitchen lights just went out.", p);
+        Assert.Contains("Subtitle/Text: The kitchen lights just went out.", Do("click Options Button", "click Resume"));
         Assert.True(hint.complete); // replaced
         Assert.False(events[1].actions[1].complete);
         Assert.Contains("Subtitle/Text: Find the light switch.", Do("wait 4.2"));
