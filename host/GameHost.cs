@@ -149,6 +149,11 @@ public static class GameHost
                     if (target == null)
                         break;
                     Vector3 p = Camera.main.WorldToScreenPoint(target.transform.position);
+                    if (p.z <= 0)
+                    {
+                        EngineHost.Print(arg + " is not on screen (behind the head)");
+                        break;
+                    }
                     Touch(new Vector2(p.x, p.y), w[0] == "hold" ? Float(w[w.Length - 1]) : 0f);
                     break;
                 case "tap/2":
@@ -197,6 +202,8 @@ public static class GameHost
         {
             EngineHost.Print("unknown command"); // a number or key name that does not parse
         }
+        if (Time.timeSinceLevelLoad == 0)
+            EngineHost.Frame(); // a scene loaded at the end of the last frame: the frame that starts it
         return !EngineHost.quitRequested;
     }
 

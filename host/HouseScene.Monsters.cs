@@ -32,6 +32,9 @@ public static partial class HouseScene
             m.jumpScareCam.dualCamParent.AddComponent<TextMesh>().text = name + " jumps at you! (both eyes)";
         }
 
+        // the gnome waits in the Bedroom: picked from the bedside, it is caught (Monster.Trigger)
+        Loo(nodes["Bedside"], monsters[Monster.Type.BlueGnome].gameObject, LookyLoo.LookyLooType.MONSTER, null);
+
         // made after the monsters, so Slappy has registered when it is enabled
         monsterShadow = Obj("Monster shadow", null, Vector3.zero).AddComponent<DrawTargetObject>();
         monsterShadow.gameObject.AddComponent<SetShadowTargetMonster>();

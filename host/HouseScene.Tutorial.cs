@@ -40,7 +40,6 @@ public static partial class HouseScene
         t.tooDoorLoos = Loos("Back from the fireplace", "Back from the desk", "Out of the closet", "Study door").ToArray();
         t.roomNeedingLight = study;
         t.doorThatIsBanged = doors["Study door"];
-        Sign("State", t.doorThatIsBanged.transform, t.doorThatIsBanged.transform.position, "").AddComponent<DoorView>();
 
         // Slappy comes from the Landing through the study door, runs up to the closet, then to the desk's books
         t.slappySpawnNode = MNodeNamed("Landing corner");

@@ -387,7 +387,11 @@ public static partial class HouseScene
     // A loo picked from node at: on the LookyLoo layer, with a box for the rays and an outline blinger.
     private static LookyLoo Loo(PlayerNode at, string name, L type, Vector3 position, PlayerNode target)
     {
-        GameObject go = Obj(name, at.transform, position);
+        return Loo(at, Obj(name, at.transform, position), type, target);
+    }
+
+    private static LookyLoo Loo(PlayerNode at, GameObject go, L type, PlayerNode target)
+    {
         go.layer = LayerMask.NameToLayer("LookyLoo");
         go.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.4f, 0.4f);
         LookyLoo loo = go.AddComponent<LookyLoo>();
@@ -396,7 +400,7 @@ public static partial class HouseScene
         go.AddComponent<OutlineBlinger>();
         go.AddComponent<Renderer>(); // the outline the blinger pulses
         at.lookyLoos.Add(loo);
-        loos[name] = loo;
+        loos[go.name] = loo;
         return loo;
     }
 
@@ -423,6 +427,7 @@ public static partial class HouseScene
         door.open = open;
         door.playerLocked = keyType != null;
         door.keyType = keyType;
+        Sign("State", door.transform, position, "").AddComponent<DoorView>();
         doors[name] = door;
         return door;
     }

@@ -127,16 +127,19 @@ namespace DarkTonic.MasterAudio
         public static void MuteEverything()
         {
             isMuted = true;
+            EngineHost.Print("MasterAudio: mute everything");
         }
 
         public static void UnmuteEverything()
         {
             isMuted = false;
+            EngineHost.Print("MasterAudio: unmute everything");
         }
 
         public static void PauseEverything()
         {
             isPaused = true;
+            EngineHost.Print("MasterAudio: pause everything");
             foreach (PlayingSound s in sounds)
             {
                 if (s.paused)
@@ -149,6 +152,7 @@ namespace DarkTonic.MasterAudio
         public static void UnpauseEverything()
         {
             isPaused = false;
+            EngineHost.Print("MasterAudio: unpause everything");
             foreach (PlayingSound s in sounds)
             {
                 if (!s.paused)

@@ -165,6 +165,7 @@ namespace UnityEngine
         internal static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         internal static readonly List<AsyncOperation> pendingLoads = new List<AsyncOperation>();
         internal static string pendingLevel;
+        internal static int pendingFrames;  // frames still to run before pendingLevel loads
         internal static string sceneName = "";
         internal static double time;
         internal static double levelTime;
@@ -409,7 +410,7 @@ namespace UnityEngine
                 foreach (Object o in batch)
                     DestroyNow(o);
             }
-            if (pendingLevel != null)
+            if (pendingLevel != null && pendingFrames-- <= 0)
             {
                 string level = pendingLevel;
                 List<AsyncOperation> operations = new List<AsyncOperation>(pendingLoads);

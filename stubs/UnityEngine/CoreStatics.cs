@@ -27,17 +27,19 @@ namespace UnityEngine
         public static SystemLanguage systemLanguage { get; set; }
         public static string persistentDataPath { get; set; }
 
-        // True from LoadLevel until the load at the end of that frame.
+        // True from LoadLevel until the load at the end of that frame (of the next frame for LoadLevelAsync).
         public static bool isLoadingLevel { get { return Engine.pendingLevel != null; } }
 
         public static void LoadLevel(string name)
         {
             Engine.pendingLevel = name;
+            Engine.pendingFrames = 0;
         }
 
         public static AsyncOperation LoadLevelAsync(string levelName)
         {
             Engine.pendingLevel = levelName;
+            Engine.pendingFrames = 1;
             AsyncOperation operation = new AsyncOperation(false);
             Engine.pendingLoads.Add(operation);
             return operation;

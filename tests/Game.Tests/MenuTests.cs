@@ -161,7 +161,9 @@ public class MenuTests
         Restart();
         GameHost.Execute("click Night1");
         Assert.Equal(1, PlayerPrefs.GetInt("CurrentLevel"));
-        Assert.Equal("BurkesHouse", EngineHost.sceneName); // asynchronously, at once
+        Assert.True(Application.isLoadingLevel); // asynchronously, a frame later
+        EngineHost.Frame();
+        Assert.Equal("BurkesHouse", EngineHost.sceneName);
         EngineHost.Frame();
         Assert.False((bool)Field(LevelLogic.instance, "loading"));
 
@@ -244,15 +246,17 @@ public class MenuTests
         GameHost.Execute("wait 0.3");
         Assert.True(UnityEngine.Object.FindObjectOfType<ReticleFiller>().GetFill() > 0.5f);
         Assert.Equal("MainWithChapters", EngineHost.sceneName);
-        GameHost.Execute("wait 0.2");
+        GameHost.Execute("wait 0.3");
         Assert.Equal("BurkesHouse", EngineHost.sceneName);
 
+        // a sign hides while its chapter loads
         Start();
         GameObject sign = GameHost.Find("PlaySign");
         sign.transform.parent = null;
         UnityEngine.Object.DontDestroyOnLoad(sign); // to see it after the load
-        Application.LoadLevel("BurkesHouse");
+        GameHost.Execute("click Night0");
         EngineHost.Frame();
+        Assert.Equal("BurkesHouse", EngineHost.sceneName);
         Assert.False(sign.activeSelf);
     }
 

@@ -90,7 +90,10 @@ public class MonsterTests
         // hiding behind the sofa when he comes: he gives up and leaves
         Chapter(3);
         Do("drag 1800 0", "tap Hide behind the sofa", "wait 1");
-        Assert.Contains("View: at Behind the sofa", Do("hold Back to the sofa 56"));
+        EngineHost.SetPointer(true, new Vector2(640, 360)); // the finger held down: hiding
+        EngineHost.Run(56);
+        EngineHost.SetPointer(false, new Vector2(640, 360));
+        Assert.Contains("View: at Behind the sofa", Do("wait 0.1"));
         Assert.False(Sent("PlayerDeaths_3"));
         Assert.True(Slappy.timeOfLastDespawn > 50); // came at 45 s, gave up after 5 s in the room
         Assert.True(Cond(C.TIME_SINCE_DESPAWN, "f", 1f));

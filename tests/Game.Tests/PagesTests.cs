@@ -174,6 +174,22 @@ public class PagesTests
     }
 
     [Fact]
+    public void CatchingTheBlueGnome()
+    {
+        Chapter(4);
+        Do("click Dialog Button");
+        Pick("Footprints to Living Room", 3.5f);
+        Pick("Footprints to Hall", 3.5f);
+        Pick("Stairs up", 2f);
+        Pick("Footprints to Bedroom", 3.5f);
+        Pick("Blue Gnome");
+        Monster gnome = HouseScene.monsters[Monster.Type.BlueGnome];
+        Assert.False(gnome.gameObject.activeSelf);
+        Assert.True(HouseScene.nights[4].MonsterCaptured(gnome));
+        Assert.DoesNotContain("Gnome marker", Do("click Options Button"));
+    }
+
+    [Fact]
     public void TheLastChapters()
     {
         Chapter(4, 4);
@@ -192,7 +208,10 @@ public class PagesTests
         // the last night ends at dawn: NextNight moves on, past the last chapter to the menu
         Do("click Dialog Button", "wait 6.5");
         Pick("Hide behind the sofa", 50f);
-        p = Do("hold Back to the sofa 37"); // hiding from Slappy
+        EngineHost.SetPointer(true, new Vector2(640, 360)); // hiding from Slappy
+        EngineHost.Run(37);
+        EngineHost.SetPointer(false, new Vector2(640, 360));
+        p = Do("wait 0.1");
         Assert.Equal("MainWithChapters", EngineHost.sceneName);
         Assert.Contains("Analytics: ChapterFiveComplete {current=5, furthest=5}", p);
         Assert.Contains("Night5", p.Substring(p.IndexOf("buttons:")));
