@@ -41,6 +41,19 @@ namespace UnityEngine.EventSystems
         }
 
         public InputButton button { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 pressPosition { get; set; }
+        public Vector2 delta { get; set; }
+    }
+
+    public interface IDragHandler
+    {
+        void OnDrag(PointerEventData eventData);
+    }
+
+    public interface IEndDragHandler
+    {
+        void OnEndDrag(PointerEventData eventData);
     }
 }
 

@@ -190,6 +190,8 @@ public class UiListTests
         var b = new PoolListElement_ClickableDisplayName { prefab = prefab };
         b.SetData(new Person { DisplayName = "Bob" });
         b.Respawn();
+        Click(row, InputButton.Left);                     // not a's action any more
+        Assert.Equal(1, leftA);
         b.SetClickEvent(() => leftB++);
         Assert.Same(row, b.GameObject.GetComponent<NameRow>());
         Assert.Equal("Bob", Label(row));
@@ -240,6 +242,9 @@ public class UiListTests
         five.prefab = new GameObject("five");
         five.prefab.SetActive(false);
         five.prefab.AddComponent<Five>();
+        var early = new ScrollingPoolListElement<IC, int, string, int, int, string> { prefab = five.prefab };
+        early.Respawn();                                  // no data yet: none handed on
+        Assert.Null(early.GameObject.GetComponent<Five>().got);
         five.Respawn();
         five.SetData(1, "a", 2, 3, "b");
         Assert.Equal(new object[] { 1, "a", 2, 3, "b" }, five.GameObject.GetComponent<Five>().got);
@@ -283,7 +288,16 @@ public class UiListTests
         Assert.Null(handler.Target);
 
         a.EnableDragging(true, 4f);
-        Assert.True(button.EnableDragging && button.DraggingThresholdDistance == 4f);
+        int begun = 0, updated = 0, released = 0;
+        a.DragBegin = () => begun++;
+        a.DragUpdate = () => updated++;
+        a.DragRelease = () => released++;
+        button.OnDrag(new PointerEventData { pressPosition = Vector2.zero, position = new Vector2(3, 0) });
+        Assert.Equal(0, begun);                           // within the threshold
+        button.OnDrag(new PointerEventData { pressPosition = Vector2.zero, position = new Vector2(6, 0) });
+        button.OnDrag(new PointerEventData { pressPosition = Vector2.zero, position = new Vector2(2, 0) });
+        button.OnEndDrag(new PointerEventData());
+        Assert.Equal(new[] { 1, 2, 1 }, new[] { begun, updated, released });
         a.Despawn();
         Assert.Same(a, Spawn<TipRow>(prefab));
         Assert.False(button.EnableDragging);

@@ -11,7 +11,7 @@ namespace DALVERO.Core.UI
     /// A Button with one click action per mouse button and hover actions. A left
     /// click runs through onClick, so anything that presses the button reaches the left action.
     /// </summary>
-    public class UIButton : Button
+    public class UIButton : Button, IDragHandler, IEndDragHandler
     {
         [NonSerialized]
         private Dictionary<PointerEventData.InputButton, Action> _clickEvents = new Dictionary<PointerEventData.InputButton, Action>();
@@ -24,13 +24,51 @@ namespace DALVERO.Core.UI
         /// <summary>Whether hovering this button should show a tooltip (read by the tooltip display)</summary>
         public bool TooltipEnabled { get; set; }
 
-        /// <summary>Dragging settings; nothing drags here, so they are only stored</summary>
+        private Action<Vector3> _dragBegin;
+        private Action<Vector3, Vector3, Vector3> _drag;
+        private Action _dragRelease;
+        private bool _dragging;
+
+        /// <summary>
+        /// With dragging on, a drag begins once the pointer is further than the threshold from
+        /// where it was pressed.
+        /// </summary>
         public bool EnableDragging { get; set; }
         public float DraggingThresholdDistance { get; set; }
 
-        /// <summary>Nothing drags here, so the callbacks are not kept</summary>
+        /// <summary>Replaces the drag callbacks: begin (start), update (start, current, velocity), release</summary>
         public void SetDragFunctions(Action<Vector3> dragBegin_, Action<Vector3, Vector3, Vector3> drag_, Action dragRelease_)
         {
+            _dragBegin = dragBegin_;
+            _drag = drag_;
+            _dragRelease = dragRelease_;
+        }
+
+        public void OnDrag(PointerEventData eventData)
+        {
+            if (!_dragging) {
+                if (!EnableDragging || (eventData.position - eventData.pressPosition).magnitude <= DraggingThresholdDistance) {
+                    return;
+                }
+                _dragging = true;
+                if (_dragBegin != null) {
+                    _dragBegin(eventData.pressPosition);
+                }
+            }
+            if (_drag != null) {
+                _drag(eventData.pressPosition, eventData.position, eventData.delta / Time.deltaTime);
+            }
+        }
+
+        public void OnEndDrag(PointerEventData eventData)
+        {
+            if (!_dragging) {
+                return;
+            }
+            _dragging = false;
+            if (_dragRelease != null) {
+                _dragRelease();
+            }
         }
 
         /// <summary>Replaces both hover actions; null clears one</summary>

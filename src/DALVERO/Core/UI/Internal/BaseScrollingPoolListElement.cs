@@ -39,7 +39,7 @@ namespace DALVERO.Core.UI.Internal
 
         /// <summary>
         /// Gives back the current object and takes a new instance of prefab, which gets the kept
-        /// data. Without a prefab the element is left without an object.
+        /// data, if any. Without a prefab the element is left without an object.
         /// </summary>
         public virtual void Respawn()
         {
@@ -49,7 +49,12 @@ namespace DALVERO.Core.UI.Internal
             }
             _poolRef = PoolObject.Spawn(prefab, Vector3.zero, Quaternion.identity, null);
             _listObject = _poolRef.GetPoolObject<IScrollingListObject>();
-            if (_listObject != null) {
+            // A reused object drops the click actions of the element that showed on it before.
+            UI_ClickableElement clickable = _listObject as UI_ClickableElement;
+            if (clickable != null) {
+                clickable.ClearClickEvents(false);
+            }
+            if (_listObject != null && vr != null) {
                 _listObject.SetData(vr);
             }
         }
