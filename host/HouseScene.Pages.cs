@@ -39,11 +39,8 @@ public static partial class HouseScene
 
         // victory events: time counts from the start of victory
         for (int n = 1; n < nights.Length; n++)
-        {
-            NightAction line = Say("Slappy is trapped in the book... for now.", 5f);
-            line.type = NightAction.NightActionType.VICTORY_TEXT;
-            On(nights[n], "Victory line", new[] { If(C.VICTORY), If(C.TIME_IN_NIGHT, "time", 1f) }, line);
-        }
+            On(nights[n], "Victory line", new[] { If(C.VICTORY), If(C.TIME_IN_NIGHT, "time", 1f) },
+                Say("Slappy is trapped in the book... for now.", 5f, NightAction.NightActionType.VICTORY_TEXT));
 
         // the last night can also end at dawn, through NextNight
         Night last = nights[nights.Length - 1];

@@ -520,9 +520,9 @@ public static partial class HouseScene
         return c;
     }
 
-    private static NightAction Say(string text, float seconds)
+    private static NightAction Say(string text, float seconds, NightAction.NightActionType type = NightAction.NightActionType.SUBTITLE)
     {
-        return new NightAction { type = NightAction.NightActionType.SUBTITLE, subtitleRef = Str(text), f = seconds };
+        return new NightAction { type = type, subtitleRef = Str(text), f = seconds };
     }
 
     private static NightAction Send(Component target, string message)
