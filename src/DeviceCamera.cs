@@ -140,17 +140,26 @@ public class DeviceCamera : DeviceCamera_WebCamTexture
 	                                  iVidCapPro.SessionErrorDelegate errorCallback = null, bool captureMicrophone = true, float frameRate = 30.0f,
 	                                  int cameraResolutionRequestWidth = 1920, int cameraResolutionRequestHeight = 1080)
 	{
-        // Recording works only on iPhone; on every other platform this call logs and returns.
+        // Recording works only on iPhone; on every other platform this call logs and reports the
+        // error.
         if(Application.platform != RuntimePlatform.IPhonePlayer)
         {
             Debug.LogError("DeviceCamera.StartRecording(): recording not supported on non iOS, doing nothing, platform: " + Application.platform);
+            if (errorCallback != null)
+            {
+                errorCallback(iVidCapPro.SessionStatusCode.StartStreamingOperationError);
+            }
             return;
         }
 
-		// A second start during a recording is ignored; recording state is tracked by whether the
-		// render texture exists.
+		// A second start during a recording is ignored and reported as an error; recording state
+		// is tracked by whether the render texture exists.
 		if(IsCameraRecording)
 		{
+			if (errorCallback != null)
+			{
+				errorCallback(iVidCapPro.SessionStatusCode.StartStreamingOperationError);
+			}
 			return;
 		}
 
@@ -211,7 +220,7 @@ public class DeviceCamera : DeviceCamera_WebCamTexture
 		// recording stops.
 		iVidCapPro.SessionStatusCode recordingResult = iVidCapPro.BeginRecordingSession(videoName, renderTexture.width, renderTexture.height, frameRate, iVidCapPro.CaptureAudio.No_Audio, iVidCapPro.CaptureFramerateLock.Unlocked);
 		
-		// On a failed begin the texture is left allocated and no started callback fires.
+		// On a failed begin the texture is released and the error callback fires instead.
 		if( recordingResult == iVidCapPro.SessionStatusCode.OK )
 		{
 			if( captureMicrophone )
@@ -233,6 +242,14 @@ public class DeviceCamera : DeviceCamera_WebCamTexture
 			if( recordingStartedCallback != null )
 			{
 				recordingStartedCallback();
+			}
+		}
+		else
+		{
+			RelaseRenderTexture();
+			if( errorCallback != null )
+			{
+				errorCallback(recordingResult);
 			}
 		}
 	}
@@ -442,8 +459,9 @@ public class DeviceCamera : DeviceCamera_WebCamTexture
     void Awake()
     {
         // Also persists a DeviceCamera that was placed in a scene rather than created by the
-        // singleton.
+        // singleton, and makes it the singleton.
         DontDestroyOnLoad(gameObject);
+        instance = this;
         
         this.iVidCapPro = GetComponent<iVidCapPro>();
         this.iVidCapProEdit = GetComponent<iVidCapProEdit>();

@@ -5,7 +5,7 @@ using UnityEngine;
 public class iVidCapPro : MonoBehaviour
 {
     public enum VideoDisposition { Save_Video_To_Album, Save_Video_To_Documents, Discard_Video }
-    public enum SessionStatusCode { OK, StartStreamingOperationError }
+    public enum SessionStatusCode { OK, StartStreamingOperationError, SessionAlreadyInProgress }
     public enum CaptureAudio { No_Audio }
     public enum CaptureFramerateLock { Unlocked }
 
@@ -58,6 +58,9 @@ public class iVidCapPro : MonoBehaviour
     public SessionStatusCode BeginRecordingSession(string videoName, int frameWidth, int frameHeight, float recordingFrameRate,
                                                    CaptureAudio captureAudio, CaptureFramerateLock captureFramerateLock)
     {
+        // One session at a time: a begin during another fails.
+        if (isRecording)
+            return SessionStatusCode.SessionAlreadyInProgress;
         this.videoName = videoName;
         audioFile = null;
         framesRecorded = 0;

@@ -23,7 +23,9 @@ public class DeviceCameraTests
     public void WarmUpStartsTheCameraAndAlwaysCallsDone()
     {
         EngineHost.Reset();
+        DeviceCamera placed = new GameObject("Placed camera").AddComponent<DeviceCamera>();
         DeviceCamera cam = Phone(Color.red);
+        Assert.Same(placed, cam); // a camera placed in the scene is the one used
         iVidCapPro plugin = cam.GetComponent<iVidCapPro>();
         int done = 0;
 
@@ -48,6 +50,24 @@ public class DeviceCameraTests
         EngineHost.Run(0.5f);
         Assert.Equal(4, done);
         Assert.False(cam.IsCameraStarted);
+
+        // the plugin fails to begin: no recording is left behind, and done is called
+        Phone(Color.red);
+        int frames = 0;
+        plugin.BeginRecordingSession("Busy", 8, 8, 30f, iVidCapPro.CaptureAudio.No_Audio, iVidCapPro.CaptureFramerateLock.Unlocked);
+        cam.WarmUp(Front, true, () => done++);
+        EngineHost.Run(0.5f);
+        Assert.Equal(5, done);
+        Assert.False(cam.IsCameraRecording);
+        plugin.EndRecordingSession(iVidCapPro.VideoDisposition.Discard_Video, ref frames);
+
+        // no recording during another one, nor off iOS: done is called at once
+        cam.StartRecording("Scare", Front);
+        cam.WarmUp(Front, true, () => done++);
+        Application.platform = RuntimePlatform.Android;
+        cam.WarmUp(Front, true, () => done++);
+        Assert.Equal(7, done);
+        Assert.True(cam.IsCameraRecording);
     }
 
     [Fact]
