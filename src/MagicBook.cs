@@ -90,7 +90,7 @@ public class MagicBook : MonoBehaviour {
         // this frame.
         if (!CollectingCollectible() && !UpdateManualBookLift()) {
             //need to rotate back to level
-            if (pitch < 0.1f) {
+            if (Mathf.Abs(pitch) < 0.1f) {
                 pitch = 0.0f;
             } else {
                 // Euler x comes in as 0..360, so it is wrapped into -180..180 first, letting a
@@ -318,6 +318,6 @@ public class MagicBook : MonoBehaviour {
     }
 
     private float openTimer;
-    private float openingTime;
+    private float openingTime = 0.5f; // a waiting item goes in once the book has risen (liftingTime)
     private float collectionTimer;
 }

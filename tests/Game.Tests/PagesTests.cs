@@ -50,6 +50,8 @@ public class PagesTests
 
         Pick("Footprints to Kitchen", 3.5f);
         p = Pick("Kitchen page");
+        Assert.True(Page("Kitchen page").isWaitingForBook); // the book rises first
+        p += Do("wait 0.5");
         Assert.Contains("play Book open", p);
         Assert.Contains("Analytics: Kitchen page_CollectTime {TimeElapsed=", p);
         Assert.Contains("play Book collect", p);
@@ -64,7 +66,7 @@ public class PagesTests
         Page("Hall page").GiveToBook();
         Page("Landing page").GiveToBook();
         Assert.True(Page("Hall page").collected && Page("Landing page").isWaitingForBook);
-        Do("wait 0.1");
+        Do("wait 0.6");
         Assert.True(Page("Landing page").collected);
     }
 
@@ -133,7 +135,7 @@ public class PagesTests
         Pick("Stairs up", 2f);
         Assert.DoesNotContain("play Book open", Pick("Landing page")); // the book still holds the Hall's
         Pick("Footprints to Bedroom", 3.5f);
-        Pick("Bedroom page");
+        Pick("Bedroom page", 0.5f);
     }
 
     [Fact]
