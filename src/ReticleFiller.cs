@@ -12,6 +12,9 @@ public class ReticleFiller : MonoBehaviour
 	/// <summary>Static collection of all ReticleFiller instances (normally, there should only be one...)</summary>
 	private static System.Collections.Generic.List<ReticleFiller> all = new System.Collections.Generic.List<ReticleFiller>();
 
+	/// <summary>The filler that Enable(false) last turned off.</summary>
+	private static ReticleFiller disabledByEnable;
+
 	/// <summary><para>For convenience, allow global manipulation of the fill value of the most recent instance of ReticleFiller.</para>
 	/// <para>If no instances exist, this property is ignored.</para></summary>
 	public static float Fill
@@ -39,9 +42,12 @@ public class ReticleFiller : MonoBehaviour
 	public static void Enable(bool b)
 	{
 		// This toggles the GameObject, so it fires OnEnable or OnDisable and resets or hands over
-		// the static instance.
-		if (instance == null) return;
-		instance.gameObject.SetActive(b);
+		// the static instance. The filler it turned off is kept, so Enable(true) brings it back
+		// even when OnDisable left no instance.
+		ReticleFiller filler = (b && instance == null) ? disabledByEnable : instance;
+		if (filler == null) return;
+		if (!b) disabledByEnable = filler;
+		filler.gameObject.SetActive(b);
 	}
 
 

@@ -98,6 +98,9 @@ public class ComponentTests
         Assert.False(newer.gameObject.activeSelf);
         ReticleFiller.Fill = 0.25f;
         Assert.Equal(0.25f, filler.GetFill());
+        ReticleFiller.Enable(false); // the last one: Enable(true) brings it back
+        ReticleFiller.Enable(true);
+        Assert.True(filler.gameObject.activeSelf);
         Assert.Empty(EngineHost.exceptions);
     }
 
