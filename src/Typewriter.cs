@@ -525,6 +525,9 @@ public class Typewriter : MonoBehaviour
             case State.SLAPPY_ENTRANCE:
                 SlappyIntroExit();
                 break;
+            case State.SLAPPY_MONOLOG:
+                SlappyMonologExit();
+                break;
         }
     }
 
@@ -742,6 +745,7 @@ public class Typewriter : MonoBehaviour
 
     void WaitUntilPlayerHidesExit()
     {
+        DarkTonic.MasterAudio.MasterAudio.StopSoundGroupOfTransform(transform, hidingEncouragement);
         StopCoroutine(routine);
         UIChair.HideSubtitle();
     }
@@ -843,9 +847,15 @@ public class Typewriter : MonoBehaviour
 
     void SlappyMonologEnter()
     {
-        // This coroutine is not kept in coro, so PauseEnter and PlaySoundList do not stop it.
-        StartCoroutine(SlappyMonologSeq());
+        // Kept in routine, so leaving the step (also for a pause) stops it, and a resume starts
+        // one copy again.
+        routine = StartCoroutine(SlappyMonologSeq());
         UIChair.HideSubtitle();
+    }
+
+    void SlappyMonologExit()
+    {
+        StopCoroutine(routine);
     }
 
     IEnumerator SlappyMonologSeq()
@@ -862,8 +872,11 @@ public class Typewriter : MonoBehaviour
         slappy.puppetState = Monster.PuppetState.Idle;
 
         // It is called directly with thenDone false, so the voice list cannot end the state before
-        // the monster walks back. It also clears coro when it finishes.
-        yield return StartCoroutine(PlaySoundListCo(slappyIntroWithBooksVOList,false));
+        // the monster walks back. It is kept in coro with its sounds in currentStrings, so a pause
+        // stops it; it clears coro when it finishes.
+        coro = StartCoroutine(PlaySoundListCo(slappyIntroWithBooksVOList,false));
+        currentStrings = slappyIntroWithBooksVOList;
+        yield return coro;
 
         evt.obj = slappySpawnNode.gameObject;
         evt.complete = false;
@@ -1023,7 +1036,7 @@ public class Typewriter : MonoBehaviour
         }
         coro = null;
 
-        // Only sounds started through PlaySoundList are stopped. Beckoning loops started by
+        // Only the voice lists' sounds (currentStrings) are stopped. Beckoning loops started by
         // SoundAndWait are not stopped here.
         if (currentStrings != null && currentStrings.Length > 0)
         {

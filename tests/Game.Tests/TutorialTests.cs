@@ -151,6 +151,17 @@ public class TutorialTests
         Assert.Equal(S.WAIT_FOR_INK, Step());
         Assert.Contains("can pick: Typewriter", Pick("Ink bottle", "1")); // blacklisted twice, freed once
 
+        // a pause during the monster's monologue stops its voice; on resume the step runs once again
+        ToCloset();
+        Vector2 center = new Vector2(Screen.width / 2, Screen.height / 2);
+        EngineHost.SetPointer(true, center);
+        EngineHost.Run(5.8f);
+        Assert.Equal(S.SLAPPY_MONOLOG, Step());
+        Assert.Contains("log: MasterAudio: stop VO slappy books", Do("click Options Button", "wait 1", "click Resume"));
+        EngineHost.Run(8f);
+        Assert.Single(Do().Split('\n'), l => l.Contains("play VO slappy books"));
+        EngineHost.SetPointer(false, center);
+
         // a retry from here starts the tutorial over with the typewriter usable again
         Do("click Options Button", "click Retry", "wait 0.5");
         Pick("Footprints to desk", "1.5");
