@@ -753,6 +753,8 @@ public class Progression : MonoBehaviour
             }
         }
 
+        looseCollectibles.Clear();
+
         // recover from jumpscare
         PlayerNodeController.instance.Restart();
         activeNight.RestartPlayer(pn);
@@ -1049,7 +1051,8 @@ public class Progression : MonoBehaviour
 
         MasterAudio.StopEverything();
 
-        if (night < totalNights - 1)
+        // AdvanceNight has moved night on: the chapter won is night - 1.
+        if (night - 1 < totalNights - 1)
         {
             UIChair.HideWinScreen(0f);
         }

@@ -87,6 +87,13 @@ public class MonsterTests
         Assert.False(loose.gameObject.activeSelf);
         Assert.False(HouseScene.player.IsCaught());
 
+        // what the first restart put away and is used again since is left alone by the next one
+        loose.gameObject.SetActive(true);
+        Until(() => State() == Progression.State.JUMP_SCARE);
+        Do("wait 2.2");
+        Assert.Equal(Progression.State.PLAY, State());
+        Assert.True(loose.gameObject.activeSelf);
+
         // hiding behind the sofa when he comes: he gives up and leaves
         Chapter(3);
         Do("drag 1800 0", "tap Hide behind the sofa", "wait 1");
