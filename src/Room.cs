@@ -267,7 +267,7 @@ public class Room : MonoBehaviour {
         return null;
     }
 
-    // returns the nearest node in the room that is either not hiding or hiding and not visible by the player
+    // returns the nearest node in the room that is not hiding
     public MonsterNode GetMonsterNonHidingPlaceNearestPlayer(Monster.Type t) {
         if (monsterNodes.Count == 0) {
             monsterNodes = MonsterNodeController.instance.GetMonsterNodesForRoom(this);
@@ -282,10 +282,8 @@ public class Room : MonoBehaviour {
                     continue;
                 }
 
-                // The first allowed non-hiding node in list order is returned at once. Distance
-                // only ranks hiding nodes met before any non-hiding one.
-                if (!monsterNodes[i].IsHidingNode()) {
-                    return monsterNodes[i];
+                if (monsterNodes[i].IsHidingNode()) {
+                    continue;
                 }
 
                 Vector3 diff = monsterNodes[i].transform.position - PlayerNodeController.instance.currentNode.transform.position;

@@ -179,6 +179,8 @@ public class MonsterTests
         Assert.False(Room("Bedroom").IsThereAMonsterLightSwitch());
         Assert.Equal(new Vector3(6, 2.8f, 0), Room("Kitchen").GetNearestMonsterLight(Vector3.zero)); // its lamp
         Assert.Equal(new Vector3(0, 2.5f, 0), living.GetNearestMonsterLight(Vector3.zero)); // its projector
+        MNode("Kitchen doorway").transform.position = new Vector3(1f, 0, -1f); // nearer the sofa than the corner now
+        Assert.Same(MNode("Kitchen doorway"), living.GetMonsterNonHidingPlaceNearestPlayer(s));
 
         Floor ground = HouseScene.ground, upper = HouseScene.upper;
         Assert.True(ground.IsFloorAdjacent(upper) && !ground.IsFloorAdjacent(ground));
