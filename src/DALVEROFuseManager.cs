@@ -67,7 +67,6 @@ public class DALVEROFuseManager : MonoBehaviour {
         // mute the game    
         DarkTonic.MasterAudio.MasterAudio.MuteEverything();
         DarkTonic.MasterAudio.MasterAudio.PauseEverything();
-        DarkTonic.MasterAudio.MasterAudio.StopEverything();
     }
 
     //Lifecycle event for when an ad has been displayed on screen

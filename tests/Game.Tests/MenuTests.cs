@@ -208,11 +208,14 @@ public class MenuTests
         foreach (string zone in new[] { "STORE_1", "STORE_2", "VR_OFFER", "RETENTION_1", "RETENTION_2" })
             Assert.Contains("no ad to show for zone FUSE_ZONE_" + zone, seen);
 
-        // audio is silenced for the ad, and restored when none showed
+        // audio is silenced for the ad, and restored when none showed, a sound playing before going on
+        DarkTonic.MasterAudio.MasterAudio.groupLengths["Music"] = 60f;
+        DarkTonic.MasterAudio.MasterAudio.PlaySound("Music");
         DALVEROFuseManager.ShowAd("FUSE_ZONE_VR_OFFER");
         Assert.True(DarkTonic.MasterAudio.MasterAudio.isMuted && DarkTonic.MasterAudio.MasterAudio.isPaused);
         GameHost.Execute("wait 0.1");
         Assert.False(DarkTonic.MasterAudio.MasterAudio.isMuted || DarkTonic.MasterAudio.MasterAudio.isPaused);
+        Assert.Contains(DarkTonic.MasterAudio.MasterAudio.playingSounds, s => s.group == "Music");
 
         // rewards, raised here by the test alone: VR opens its options, the bonus chapter hides the offers
         GameHost.Execute("click Back");
