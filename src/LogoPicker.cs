@@ -47,6 +47,8 @@ public class LogoPicker : MonoBehaviour
 				koreanLogo.SetActive(true);
 				break;
 			case SystemLanguage.Chinese:
+			case SystemLanguage.ChineseSimplified:
+			case SystemLanguage.ChineseTraditional:
 				chineseLogo.SetActive(true);
 				break;
 			case SystemLanguage.Japanese:

@@ -94,6 +94,8 @@ public class MenuTests
         Assert.Equal(0, PlayerPrefs.GetInt("RecordScare"));
         Assert.Contains("Night2", Buttons());
         Assert.DoesNotContain("Night3", Buttons());
+        Restart("--language", "ChineseTraditional");
+        Assert.Contains("[Chinese logo]", Print());
 
         Save("ControlMode", 1);
         Restart("--vr", "true");
