@@ -169,8 +169,8 @@ public class LevelLogic : MonoBehaviour
 
         reverseControls = PlayerPrefs.GetInt("ReverseControls", 0) == 1;
         recordScare = PlayerPrefs.GetInt("RecordScare", 0) == 1;
-        // Wraps the saved level into the range 0 to totalNights-1.
-        night = PlayerPrefs.GetInt("CurrentLevel", 0) % totalNights;
+        // Wraps the saved level into the range 0 to totalNights.
+        night = PlayerPrefs.GetInt("CurrentLevel", 0) % (totalNights + 1);
 
         // When a copy survives from a previous scene, the old one is destroyed and this one takes
         // over, marking a return from a level.
@@ -316,7 +316,7 @@ public class LevelLogic : MonoBehaviour
 
     int GetControlMode()
     {
-        int mode = PlayerPrefs.GetInt("ControlMode", 0);
+        int mode = (int)this.mode;
         return mode;
     }
 
@@ -363,7 +363,7 @@ public class LevelLogic : MonoBehaviour
         chapters.SetActive(false);
 
         int furthest = PlayerPrefs.GetInt("FurthestLevel");
-        for(int i = 0; i < furthest; i++)
+        for(int i = 0; i <= furthest && i <= totalNights; i++)
         {
 			if(chapterButtons[i] == null)
 			{
