@@ -213,8 +213,6 @@ public class ChairDialog : MonoBehaviour {
         }
 
         for (int i = 0; i < markerMappings.Length; i++) {
-            // Like UpdateMapMarkers, this hides every marker, but it never reshows them.
-            markerMappings[i].markerObject.SetActive(false);
             if (markerMappings[i].colectiblePage != null) {
                 Collectible c = markerMappings[i].colectiblePage;
                 // Pages with no room are skipped.
