@@ -17,26 +17,26 @@ namespace DALVERO.Core.UI
         }
 
         /// <summary>
-        /// Reads vr as the packed value array. Anything that is not an object array, including
+        /// Reads _rawData as the packed value array. Anything that is not an object array, including
         /// null, yields null.
         /// </summary>
         private object[] _data
         {
             get
             {
-                if (vr is object[])
-                    return (object[])vr;
+                if (_rawData is object[])
+                    return (object[])_rawData;
                 return null;
             }
             set
             {
-                vr = value;
+                _rawData = value;
             }
         }
         /// <summary>
-        /// DAT1 is stored in vr as is, the way SetData passes it.
+        /// DAT1 is stored in _rawData as is, the way SetData passes it.
         /// </summary>
-        protected DAT1 _data1 { get { return vr is DAT1 ? (DAT1)vr : default(DAT1); } set { vr = value; } }
+        protected DAT1 _data1 { get { return _rawData is DAT1 ? (DAT1)_rawData : default(DAT1); } set { _rawData = value; } }
 
         public DAT1 Data1 { get { return _data1; } set { _data1 = value; } }
 
@@ -78,13 +78,13 @@ namespace DALVERO.Core.UI
         {
             get
             {
-                if (vr is object[])
-                    return (object[])vr;
+                if (_rawData is object[])
+                    return (object[])_rawData;
                 return null;
             }
             set
             {
-                vr = value;
+                _rawData = value;
             }
         }
         protected DAT1 _data1 { get { return _data.GetIndexAs<DAT1>(0); } set { _data.SetIndexAs<DAT1>(value, 0); } }
@@ -136,13 +136,13 @@ namespace DALVERO.Core.UI
         {
             get
             {
-                if (vr is object[])
-                    return (object[])vr;
+                if (_rawData is object[])
+                    return (object[])_rawData;
                 return null;
             }
             set
             {
-                vr = value;
+                _rawData = value;
             }
         }
         protected DAT1 _data1 { get { return _data.GetIndexAs<DAT1>(0); } set { _data.SetIndexAs<DAT1>(value, 0); } }
@@ -183,13 +183,13 @@ namespace DALVERO.Core.UI
         {
             get
             {
-                if (vr is object[])
-                    return (object[])vr;
+                if (_rawData is object[])
+                    return (object[])_rawData;
                 return null;
             }
             set
             {
-                vr = value;
+                _rawData = value;
             }
         }
         protected DAT1 _data1 { get { return _data.GetIndexAs<DAT1>(0); } set { _data.SetIndexAs<DAT1>(value, 0); } }
@@ -236,13 +236,13 @@ namespace DALVERO.Core.UI
         {
             get
             {
-                if (vr is object[])
-                    return (object[])vr;
+                if (_rawData is object[])
+                    return (object[])_rawData;
                 return null;
             }
             set
             {
-                vr = value;
+                _rawData = value;
             }
         }
         protected DAT1 _data1 { get { return _data.GetIndexAs<DAT1>(0); } set { _data.SetIndexAs<DAT1>(value, 0); } }

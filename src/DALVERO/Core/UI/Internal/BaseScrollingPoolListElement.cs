@@ -11,7 +11,7 @@ namespace DALVERO.Core.UI.Internal
         public GameObject prefab;
 
         protected IScrollingListObject _listObject;
-        protected object vr;
+        protected object _rawData;
 
         private PoolRef _poolRef;
 
@@ -31,9 +31,9 @@ namespace DALVERO.Core.UI.Internal
         public virtual void SetData(object data_)
         {
             object[] array = data_ as object[];
-            vr = array != null ? array.Clone() : data_;
+            _rawData = array != null ? array.Clone() : data_;
             if (_listObject != null) {
-                _listObject.SetData(vr);
+                _listObject.SetData(_rawData);
             }
         }
 
@@ -54,8 +54,8 @@ namespace DALVERO.Core.UI.Internal
             if (clickable != null) {
                 clickable.ClearClickEvents(false);
             }
-            if (_listObject != null && vr != null) {
-                _listObject.SetData(vr);
+            if (_listObject != null && _rawData != null) {
+                _listObject.SetData(_rawData);
             }
         }
 
