@@ -165,7 +165,7 @@ public class DeviceCamera : DeviceCamera_WebCamTexture
 
 		// If we try to record without permission for the microphone, it will just crash.
 		// In an Android build, the video will just be recorded without audio.
-		if(captureMicrophone && !IsMicrophoneaAuthorized )
+		if(captureMicrophone && !IsMicrophoneAuthorized )
 		{
 			captureMicrophone = false;
 		}
@@ -202,7 +202,7 @@ public class DeviceCamera : DeviceCamera_WebCamTexture
 	{
         // Any old texture is released first, because its presence alone means a recording is
         // active.
-        RelaseRenderTexture();
+        ReleaseRenderTexture();
         	
 		renderTexture = new RenderTexture(ResolutionWidth, ResolutionHeight, 0, RenderTextureFormat.ARGB32);
 		renderTexture.generateMips = false;
@@ -246,7 +246,7 @@ public class DeviceCamera : DeviceCamera_WebCamTexture
 		}
 		else
 		{
-			RelaseRenderTexture();
+			ReleaseRenderTexture();
 			if( errorCallback != null )
 			{
 				errorCallback(recordingResult);
@@ -330,7 +330,7 @@ public class DeviceCamera : DeviceCamera_WebCamTexture
 		}
         
 		// Clean up memory
-		RelaseRenderTexture();
+		ReleaseRenderTexture();
 		
 		iVidCapPro.ClearSessionCompleteDelegates();
 		
@@ -375,7 +375,7 @@ public class DeviceCamera : DeviceCamera_WebCamTexture
         }
     }
     
-	private void RelaseRenderTexture()
+	private void ReleaseRenderTexture()
 	{
 		if(renderTexture != null)
 		{

@@ -40,7 +40,7 @@ public class DeviceCamera_WebCamTexture : MonoBehaviour
         }
     }
 
-    public bool IsMicrophoneaAuthorized
+    public bool IsMicrophoneAuthorized
     {
         get
         {
