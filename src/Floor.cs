@@ -46,7 +46,7 @@ public class Floor : MonoBehaviour {
     /// Unlike GetPortalNode, this returns the arrival node on the other floor, not the departure
     /// node here.
     /// </summary>
-    public MonsterNode GetExitToFoor(Floor floor) {
+    public MonsterNode GetExitToFloor(Floor floor) {
         for (int i = 0; i < portals.Count; i++) {
             if (portals[i].to == floor) {
                 return portals[i].teleportTo;

@@ -185,7 +185,7 @@ public class MonsterTests
         Floor ground = HouseScene.ground, upper = HouseScene.upper;
         Assert.True(ground.IsFloorAdjacent(upper) && !ground.IsFloorAdjacent(ground));
         Assert.Same(MNode("Hall corner"), ground.GetPortalNode(upper));
-        Assert.Same(MNode("Landing corner"), ground.GetExitToFoor(upper));
+        Assert.Same(MNode("Landing corner"), ground.GetExitToFloor(upper));
         Assert.Same(MNode("Hall corner"), upper.GetTeleportNode(MNode("Landing corner")));
         Assert.True(ground.IsPortalNode(MNode("Hall corner")) && !ground.IsPortalNode(MNode("Living Room corner")));
         Assert.Equal(3, ground.NumberOfRooms());
