@@ -51,7 +51,7 @@ public class Progression : MonoBehaviour
     private PoolRef optionsScreenRef;
     internal PoolRef shareScreenRef;
     private PoolRef staticScreenRef;
-    private PoolRef dailogScreenRef;
+    private PoolRef dialogScreenRef;
     internal PoolRef uiRef;
 
     private LookyLoo[] buttonLoos;
@@ -592,7 +592,6 @@ public class Progression : MonoBehaviour
         iUnPause = false;
         iVictory = false;
         iJumpScare = false;
-        iReset = false;
         iWinScreenComplete = false;
         victoryAnimationComplete = false;
     }
@@ -942,7 +941,7 @@ public class Progression : MonoBehaviour
             }
         }
 
-        dailogScreenRef.Despawn(false, true, true);
+        dialogScreenRef.Despawn(false, true, true);
 
         UIChair.HideDialog1B();
 
@@ -1249,12 +1248,12 @@ public class Progression : MonoBehaviour
     /// <summary>
     /// Picks up the scare camera that moves MONSTER_POUNCE on to JUMP_SCARE.
     /// </summary>
-    public void JumpScare(JumpScareCam m, Monster.Type killedBy)
+    public void JumpScare(JumpScareCam cam, Monster.Type killedBy)
     {
         Analytics.CustomEvent(killedBy + "_" + night, null);
         killedByMonsterType = killedBy;
 
-        scareCam = m;
+        scareCam = cam;
     }
 
 
@@ -1520,7 +1519,7 @@ public class Progression : MonoBehaviour
             "GoosebumpsScareVideo",
             DeviceCamera_WebCamTexture.CameraPosition.FRONT,
             () => {
-                if (showPicInPic == true)
+                if (showPicInPic)
                 {
                     videoImage.texture = DeviceCamera.instance.WebCamTexture;
 
@@ -1610,7 +1609,7 @@ public class Progression : MonoBehaviour
 
             if (p != null)
             {
-                c.GetComponent<PoolObject>().Despawn();
+                p.Despawn();
             }
             else
             {
