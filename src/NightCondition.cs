@@ -129,7 +129,7 @@ public class NightCondition {
 	}
 
 	//time based condition checking
-	float rando;
+	float randomExtraDelay;
 	/// <summary>
 	/// Shared by all types but read only by RANDOM_TIME.
 	/// </summary>
@@ -157,11 +157,11 @@ public class NightCondition {
 
 			// With not set the condition holds only before time; without it, only once time is
 			// reached.
-			if(this.not && beforeTime == false) {
+			if(this.not && !beforeTime) {
 				return false;
 			}
 			if(!this.not) {
-				if(beforeTime == true)
+				if(beforeTime)
 					return false;
 			}
 			
@@ -176,11 +176,11 @@ public class NightCondition {
 			// The threshold is time plus a random extra in [0, f); after firing, a new extra is
 			// rolled and timer resets, so with time = 5 and f = 3 the gaps between firings fall
 			// between 5 and 8 seconds. The not flag is ignored here.
-			if(timer < time + rando) {
+			if(timer < time + randomExtraDelay) {
 				return false;
 			}
-			// rando starts at zero, so the first firing waits exactly time seconds.
-			rando = Random.Range(0, f);
+			// randomExtraDelay starts at zero, so the first firing waits exactly time seconds.
+			randomExtraDelay = Random.Range(0, f);
 			timer = 0;
 			break;
 		case NightConditionType.DOOR_OPEN:
@@ -318,11 +318,11 @@ public class NightCondition {
 				Vector3 cameraPos = CameraController.instance.activeCamera.position;
 				Vector3 cameraForward = CameraController.instance.activeCamera.forward;
 				Vector3 relativePos = (triggerObject.transform.position - cameraPos);
-				float dir = Vector3.Dot(cameraForward, relativePos.normalized);
+				float facingDot = Vector3.Dot(cameraForward, relativePos.normalized);
 				// f is an angle in radians passed to Mathf.Cos; the target counts as in view when
 				// the angle between camera forward and the direction to it is at most f. For
 				// example f = 0.5 gives cos ≈ 0.878.
-				if(dir < Mathf.Cos(f)) {
+				if(facingDot < Mathf.Cos(f)) {
 					result = false;
 				}
 			}
@@ -360,9 +360,9 @@ public class NightCondition {
 			}
 
 			RaycastHit raycastHit;
-			Vector3 cameraPosb = CameraController.instance.activeCamera.position;
-			Vector3 cameraForwardb = CameraController.instance.activeCamera.forward;
-			Ray r = new Ray(cameraPosb, cameraForwardb);
+			Vector3 castOrigin = CameraController.instance.activeCamera.position;
+			Vector3 castDirection = CameraController.instance.activeCamera.forward;
+			Ray r = new Ray(castOrigin, castDirection);
 			// Casts only against this one collider, up to 100 units along the camera forward, so
 			// other geometry in front never blocks it.
 			bool coll = col.Raycast(r, out raycastHit, 100);
@@ -427,8 +427,7 @@ public class NightCondition {
 		case NightConditionType.PLAYER_ARRIVE_AT_NODE:
 			// Arrival and exit checks ignore not; they pass only on the step the node reports it
 			// was just reached or left.
-			bool arrive = playerNode.JustArrived();
-			if(!arrive) {
+			if(!playerNode.JustArrived()) {
 				return false;
 			}
 			break;
