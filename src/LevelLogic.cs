@@ -111,7 +111,7 @@ public class LevelLogic : MonoBehaviour
 			int targetHeight = Mathf.RoundToInt(Screen.height * scale);
 			
 			int targetWidth = 1024;
-			int targetHeight2 = targetHeight;
+			int chosenHeight = targetHeight;
 			Resolution best = new Resolution();
 			
 			bool presetSelected = false;
@@ -132,7 +132,7 @@ public class LevelLogic : MonoBehaviour
 				// otherwise, this is so far the best
 				best = res;
 				targetWidth = res.width;
-				targetHeight2 = res.height;
+				chosenHeight = res.height;
 				presetSelected = true;
 			}
 			
@@ -142,13 +142,13 @@ public class LevelLogic : MonoBehaviour
 			int originalWidth = Screen.width;
 			int originalHeight = Screen.height;
 			
-			Util.SetResolutionSafe(targetWidth, targetHeight2, false);
+			Util.SetResolutionSafe(targetWidth, chosenHeight, false);
 
 			int finalWidth = Screen.width;
 			int finalHeight = Screen.height;
 
 			Debug.LogError("Set resolution " + (presetSelected ? "preset" : "dynamic") + " " +
-			               "target=" + targetWidth + "x" + targetHeight2 + " " +
+			               "target=" + targetWidth + "x" + chosenHeight + " " +
 			               "original=" + originalWidth + "x" + originalHeight + " " +
 			               "final=" + finalWidth + "x" + finalHeight);
 		}
@@ -218,7 +218,7 @@ public class LevelLogic : MonoBehaviour
         else if(mode == CameraController.Mode.VR && !returnedFromLevel)
         {
             mode = CameraController.Mode.TouchOnly;
-            PlayerPrefs.SetInt("ControlMode", 0);
+            PlayerPrefs.SetInt("ControlMode", (int)CameraController.Mode.TouchOnly);
             PlayerPrefs.Save();
         }
 
@@ -234,8 +234,6 @@ public class LevelLogic : MonoBehaviour
         recordScare = false;
         PlayerPrefs.SetInt("RecordScare", 0);
         PlayerPrefs.Save();
-
-        int furthest = PlayerPrefs.GetInt("FurthestLevel", 0);
 
         options.SetActive(false);
         chapters.SetActive(false);
@@ -283,7 +281,7 @@ public class LevelLogic : MonoBehaviour
     {
         // Index 1 is VR, which goes through the VR options screen first instead of being saved
         // straight away.
-        if(i == 1)
+        if(i == (int)CameraController.Mode.VR)
 		{
 			ShowVROptions();
 		}
@@ -316,8 +314,7 @@ public class LevelLogic : MonoBehaviour
 
     int GetControlMode()
     {
-        int mode = (int)this.mode;
-        return mode;
+        return (int)mode;
     }
 
     public void SetReverseTouch(bool b)
@@ -380,11 +377,11 @@ public class LevelLogic : MonoBehaviour
         mainMenu.SetActive(false);
 
         // Screen width in inches; over 5 disables the VR option button outside the editor.
-        bool isVR = Screen.width / Util.dpi > 5.0f;
+        bool isLargeScreen = Screen.width / Util.dpi > 5.0f;
 
         for(int i = 0; i < 3; i++)
         {
-            if(i == 1 && isVR && !Application.isEditor)
+            if(i == (int)CameraController.Mode.VR && isLargeScreen && !Application.isEditor)
             {
                 optionsButtons[i].interactable = false;
             }
@@ -426,7 +423,7 @@ public class LevelLogic : MonoBehaviour
 
     public void HideOffers()
     {
-        offers.gameObject.SetActive(false);
+        offers.SetActive(false);
         mainMenu.SetActive(true);
         ShowChapters();
     }
@@ -449,7 +446,7 @@ public class LevelLogic : MonoBehaviour
     public void AcceptVROptions()
     {
 		mode = CameraController.Mode.VR;
-		PlayerPrefs.SetInt("ControlMode", 1);
+		PlayerPrefs.SetInt("ControlMode", (int)CameraController.Mode.VR);
         PlayerPrefs.Save();
 
         mainMenu.SetActive(true);
