@@ -204,7 +204,7 @@ public class ChairDialog : MonoBehaviour {
     /// </summary>
     public PageNode GetClosestPage(PlayerNode pn) {
         bool foundFloorPage = false;
-        bool foundAt = false;
+        bool foundAny = false;
         float dist = float.MaxValue;
         Night night = Progression.instance.GetNight();
 
@@ -224,7 +224,7 @@ public class ChairDialog : MonoBehaviour {
                             dist = d;
                             closestPage.room = markerMappings[i].colectiblePage.room;
                             closestPage.floor = f;
-                            foundAt = true;
+                            foundAny = true;
                         }
 
                         foundFloorPage = true;
@@ -235,7 +235,7 @@ public class ChairDialog : MonoBehaviour {
                             dist = d;
                             closestPage.room = markerMappings[i].colectiblePage.room;
                             closestPage.floor = f;
-                            foundAt = true;
+                            foundAny = true;
                         }
                     }
                 }
@@ -250,7 +250,7 @@ public class ChairDialog : MonoBehaviour {
                             dist = d;
                             closestPage.room = m.currentNode.room;
                             closestPage.floor = f;
-                            foundAt = true;
+                            foundAny = true;
                         }
 
                         foundFloorPage = true;
@@ -261,7 +261,7 @@ public class ChairDialog : MonoBehaviour {
                             dist = d;
                             closestPage.room = m.currentNode.room;
                             closestPage.floor = closestPage.room.gameObject.GetComponentInParent<Floor>();
-                            foundAt = true;
+                            foundAny = true;
                         }
                     }
                 }
@@ -269,7 +269,7 @@ public class ChairDialog : MonoBehaviour {
         }
 
         // Null when nothing qualifies; otherwise the shared closestPage.
-        if (!foundAt) {
+        if (!foundAny) {
             return null;
         }
 

@@ -178,13 +178,13 @@ public class HintManager : MonoBehaviour
 	/// Only "page" collections count; the event name is built from the item name, such as "page3"
 	/// giving "page3_CollectTime".
 	/// </summary>
-	private void OneCollected(string col, string name)
+	private void OneCollected(string collectionType, string itemName)
 	{
-		if(col == "page")
+		if(collectionType == "page")
         {
             chapterPagesFound++;
 
-            string eventName = name + "_CollectTime";
+            string eventName = itemName + "_CollectTime";
             Dictionary<string, object> eventData = new Dictionary<string, object>();
             eventData.Add("TimeElapsed", pageNotFoundTotalTime);
             eventData.Add("NumberFoundInChapter", chapterPagesFound);

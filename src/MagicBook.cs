@@ -39,7 +39,7 @@ public class MagicBook : MonoBehaviour {
 
     private Animator anim;
 
-    private float vt;
+    private float victoryTime;
 
     private bool lifting;
     internal float timeToLiftBook = 1.0f;
@@ -113,13 +113,13 @@ public class MagicBook : MonoBehaviour {
         // Win() is called every frame while victory holds; the book hides itself after 10 seconds
         // of victory.
         if (Progression.instance.IsVictory()) {
-            vt += Time.deltaTime;
-            if (vt > 10.0f) {
+            victoryTime += Time.deltaTime;
+            if (victoryTime > 10.0f) {
                 gameObject.SetActive(false);
             }
             Progression.instance.Win();
         } else {
-            vt = 0.0f;
+            victoryTime = 0.0f;
         }
         // The glow is never switched off here; only StartOver clears it.
         if (CollectionManager.instance.GetNumCollected(pageName) >= Progression.instance.GetPagesToWin()) {

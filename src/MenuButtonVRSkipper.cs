@@ -12,8 +12,8 @@ public class MenuButtonVRSkipper : MonoBehaviour
 	{
 		if(!Application.isEditor)
 		{
-			float dpi = Screen.width / DALVERO.Core.Util.dpi;
-			if(dpi > 5.0f)
+			float screenWidthInches = Screen.width / DALVERO.Core.Util.dpi;
+			if(screenWidthInches > 5.0f)
 			{
 				GetComponent<MenuButton>().skipMe = entryToSkip;
 			}

@@ -73,7 +73,7 @@ public class SimpleBlinger : MonoBehaviour
 
 		// Independent of the sweep above, this oscillates between -1 and 1 at MaxPulseSpeed
 		// radians per second.
-		float pulse2 = Mathf.Sin(Time.timeSinceLevelLoad * Palette.MaxPulseSpeed);
-		Shader.SetGlobalFloat(globalHighlightPulse, pulse2);
+		float highlightPulse = Mathf.Sin(Time.timeSinceLevelLoad * Palette.MaxPulseSpeed);
+		Shader.SetGlobalFloat(globalHighlightPulse, highlightPulse);
 	}
 }

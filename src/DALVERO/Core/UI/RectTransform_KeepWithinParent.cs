@@ -32,26 +32,26 @@ namespace DALVERO.Core.UI
 
             // Allowed anchoredPosition range, measured from the parent centre. E.g. parent width
             // 400, child width 100, scale 1, pivot 0.5 gives x from -150 to 150.
-            Vector2 bounds = parentRectTransform.rect.size / 2 - Vector2.Scale(Vector2.one - rectTransform.pivot, Vector2.Scale((Vector2)rectTransform.localScale, rectTransform.rect.size));
-            Vector2 bounds2 = Vector2.Scale(rectTransform.pivot, Vector2.Scale((Vector2)rectTransform.localScale, rectTransform.rect.size)) - parentRectTransform.rect.size / 2;
+            Vector2 maxPosition = parentRectTransform.rect.size / 2 - Vector2.Scale(Vector2.one - rectTransform.pivot, Vector2.Scale((Vector2)rectTransform.localScale, rectTransform.rect.size));
+            Vector2 minPosition = Vector2.Scale(rectTransform.pivot, Vector2.Scale((Vector2)rectTransform.localScale, rectTransform.rect.size)) - parentRectTransform.rect.size / 2;
 
             //keep within bounds
-            if(rectTransform.anchoredPosition.x > bounds.x)
+            if(rectTransform.anchoredPosition.x > maxPosition.x)
             {
-                rectTransform.anchoredPosition = new Vector2(bounds.x, rectTransform.anchoredPosition.y);
+                rectTransform.anchoredPosition = new Vector2(maxPosition.x, rectTransform.anchoredPosition.y);
             }
-            else if (rectTransform.anchoredPosition.x < bounds2.x)
+            else if (rectTransform.anchoredPosition.x < minPosition.x)
             {
-                rectTransform.anchoredPosition = new Vector2(bounds2.x, rectTransform.anchoredPosition.y);
+                rectTransform.anchoredPosition = new Vector2(minPosition.x, rectTransform.anchoredPosition.y);
             }
 
-            if(rectTransform.anchoredPosition.y > bounds.y)
+            if(rectTransform.anchoredPosition.y > maxPosition.y)
             {
-                rectTransform.anchoredPosition = new Vector2(rectTransform.anchoredPosition.x, bounds.y);
+                rectTransform.anchoredPosition = new Vector2(rectTransform.anchoredPosition.x, maxPosition.y);
             }
-            else if (rectTransform.anchoredPosition.y < bounds2.y)
+            else if (rectTransform.anchoredPosition.y < minPosition.y)
             {
-                rectTransform.anchoredPosition = new Vector2(rectTransform.anchoredPosition.x, bounds2.y);
+                rectTransform.anchoredPosition = new Vector2(rectTransform.anchoredPosition.x, minPosition.y);
             }
         }
 
