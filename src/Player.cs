@@ -20,7 +20,7 @@ public class Player : MonoBehaviour {
     void Awake() {
         // Replaces the prefab reference with a fresh instance, so blinkCam refers to the clone
         // from then on.
-        blinkCam = (Transform)Instantiate(blinkCam);
+        blinkCam = Instantiate(blinkCam);
     }
 
     void Start () {

@@ -295,7 +295,7 @@ public class Room : MonoBehaviour {
 
             return closest;
         }
-        else { // boolean return
+        else {
 
             // Player elsewhere: the first allowed non-hiding node in list order, or null.
             for (int i = 0; i < monsterNodes.Count; i++) {
@@ -357,7 +357,7 @@ public class Room : MonoBehaviour {
 
             return closest;
         }
-        else { // boolean return
+        else {
 
             for (int i = 0; i < monsterNodes.Count; i++) {
                 if (!monsterNodes[i].Allows(t)) {

@@ -443,10 +443,6 @@ public class Typewriter : MonoBehaviour
         // rely on this.
         stateTimer = 0;
 
-        if (verbose)
-        {
-        }
-
         switch (s)
         {
             case State.CALLING_FOR_ATTENTION:

@@ -75,7 +75,7 @@ namespace DALVERO.Core
             bool isNew = poolObject == null;
             if (isNew)
             {
-                GameObject instance = (GameObject)Instantiate(prefab_);
+                GameObject instance = Instantiate(prefab_);
                 instance.name = prefab_.name;
                 poolObject = instance.GetComponent<PoolObject>();
                 if (poolObject == null)

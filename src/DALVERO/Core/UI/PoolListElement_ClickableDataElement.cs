@@ -18,7 +18,7 @@ namespace DALVERO.Core.UI
 		protected POOLOBJ _poolObject
 		{
 			get { return _listObject.DynamicCast< POOLOBJ>(); }
-			set { _listObject = (IScrollingListObject)value; }
+			set { _listObject = value; }
 		}
 
 		public void SetParams(params object[] data_)
